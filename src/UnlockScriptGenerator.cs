@@ -1,0 +1,58 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Plays the door animation and then deactivates this object about 1.3 seconds later.
+/// </summary>
+public class UnlockScriptGenerator : MonoBehaviour
+{
+    public GameObject Door_;
+    float xchar;
+    void Start()
+    {
+        OnResetDoor();
+    }
+    public void OnResetDoor()
+    {
+        Door_.SetActive(false);
+        Door_.GetComponent<Animator>().Play("Close");
+    }
+    /// <summary>
+    /// StartCoroutine fails on an inactive object, so the inactive case only deactivates instead.
+    /// </summary>
+    public void OnOpenDoor()
+    {
+        if (this.gameObject.activeInHierarchy)
+        {
+            // Turns off raycasts so the door stops catching clicks while it opens.
+            Door_.GetComponent<Image>().raycastTarget = false;
+            Door_.GetComponent<Animator>().Play("OnOpenDoor");
+            StartCoroutine(OnDisableRayCast());
+        }
+        else
+        {
+            gameObject.SetActive(false);
+        }
+    }
+    public void OnStartUnlocking()
+    {
+        if (this.gameObject.activeInHierarchy)
+        {
+            Door_.SetActive(true);
+            Door_.GetComponent<Animator>().Play("OnOpenDoor");
+            StartCoroutine(OnDisableRayCast());
+        }
+        else
+        {
+            gameObject.SetActive(false);
+        }
+    }
+    IEnumerator OnDisableRayCast()
+    {
+        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(0.3f);
+        this.gameObject.SetActive(false);
+    }
+}
