@@ -201,7 +201,7 @@ public class AdvisorScript : MonoBehaviour
                 cost = cost_least;
                 genStringToUpgrade = nameGen[generator_lease];
                 unLock = ES2.Load<int>("btnName_" + nameGen[generator_lease] + "?tag=Unlocked");
-                string mess = genUnlocks_Levels[generator_lease].unlockMessage[generator_lease];
+                string mess = genUnlocks_Levels[generator_lease].unlockMessage[unLock];
                 textMessage[0].text = "Upgrade your " + nameGenString[generator_lease] + " to Level " + genUnlocks_Levels[generator_lease].numLevels[unLock].ToString() + " and you get " + mess;
                 textMessage[1].text = "Upgrade your " + nameGenString[generator_lease] + " to Level " + genUnlocks_Levels[generator_lease].numLevels[unLock].ToString() + " and you get " + mess;
 

@@ -69,7 +69,7 @@ public class FpNotificationSCript : MonoBehaviour {
 		// Throws InvalidCastException if the message is not a MyCustomMessage.
 		var message = (MyCustomMessage)rMessage;
 		string mssg = message.NotificationMessage;
-		int timeNotify = message.NotificationTime;
+		int timeNotify = (int)message.NotificationTime;
 	}
 	void OnSetupNotificationBusiness(IMessage rMessage)
 	{

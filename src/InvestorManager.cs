@@ -160,14 +160,13 @@ public class InvestorManager : MonoBehaviour
 		double num = (double)rMessage.Data;
 		if (ES2.Exists("TotalAngelClaim_" + this.nameWorld))
 		{
-			// Adds to the saved claim total but does not save the new total; only the in-memory
-			// value changes.
 			this.totalclaimAngle = ES2.Load<double>("TotalAngelClaim_" + this.nameWorld) + num;
 		}
 		else
 		{
 			this.totalclaimAngle = num;
 		}
+		ES2.Save<double>(this.totalclaimAngle, "TotalAngelClaim_" + this.nameWorld);
 		this.TotalAngel += num;
 		ES2.Save<double>(this.TotalAngel, "TotalAngel_" + this.MoneyManagerObj.worldName);
 	}

@@ -33,7 +33,7 @@ public class RateReviewScript : MonoBehaviour {
 		}
 		for (int a =0; a<rateReviewObj.Length; a++) {
 			rateReviewObj[a].SetActive(false);
-			rateReviewObj[a].transform.GetChild(1).Find("Message"). GetComponent<TextMeshProUGUI>().text = "Help us by rating the the game.\n<color=#FF4F00FF>(we have gift as thanks)";
+			rateReviewObj[a].transform.GetChild(1).Find("Message"). GetComponent<TextMeshProUGUI>().text = "Help us by rating the game.\n<color=#FF4F00FF>(we have gift as thanks)";
 
 			int numYes =0;
 			int numNo =1;

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using com.ootii.Messages;
+using DG.Tweening;
 
 /// <summary>
 /// Bonus wheel: shows slot rewards, applies the reward sent on OnSpinnerGiveReward, and counts down
@@ -75,6 +76,8 @@ public class SpinHandler : MonoBehaviour
 
         MessageDispatcher.AddListener("OnSpinnerGiveReward", OnSpinnerGiveReward, true);
         MessageDispatcher.AddListener("OnStartSpinBtn", OnStartSpinBtn, true);
+        MessageDispatcher.AddListener("OnWatchAndSpin", OnWatchAndSpin, true);
+        MessageDispatcher.AddListener("OnWatchAndSpinAddTime", OnWatchAndSpinAddTime, true);
 
 
         for (int y = 0; y < wheelObj.Length; y++)
@@ -122,6 +125,8 @@ public class SpinHandler : MonoBehaviour
     {
         MessageDispatcher.RemoveListener("OnSpinnerGiveReward", OnSpinnerGiveReward, true);
         MessageDispatcher.RemoveListener("OnStartSpinBtn", OnStartSpinBtn, true);
+        MessageDispatcher.RemoveListener("OnWatchAndSpin", OnWatchAndSpin, true);
+        MessageDispatcher.RemoveListener("OnWatchAndSpinAddTime", OnWatchAndSpinAddTime, true);
 
         for (int a = 0; a < SpinWheelPanel.Length; a++)
         {
@@ -214,6 +219,7 @@ public class SpinHandler : MonoBehaviour
                 timeEventHolder = 0;
                 ES2.Save<double>(TotalMultiplier, "SpinMultiplier" + Application.loadedLevelName);
                 ES2.Save<float>(timeEventHolder, "SpinMultiplierTime" + Application.loadedLevelName);
+                MessageDispatcher.SendMessage(this, "OnRefreshGeneratorMoney", 0, 0);
                 startSpinner = false;
             }
             else
@@ -269,6 +275,35 @@ public class SpinHandler : MonoBehaviour
         }
 
         MessageDispatcher.SendMessage(this, "SpinnerTutorial", 0, 0);
+    }
+
+    /// <summary>
+    /// The watch-and-spin ad: the wheel turns three times and on to a random slot, which is then paid.
+    /// </summary>
+    void OnWatchAndSpin(IMessage rMessage)
+    {
+        int num = UnityEngine.Random.Range(0, wheelObj[0].transform.childCount);
+        for (int y = 0; y < wheelObj.Length; y++)
+        {
+            wheelObj[y].transform.DOLocalRotate(new Vector3(0, 0, 1080 + num * 360f / wheelObj[y].transform.childCount), 3f, RotateMode.FastBeyond360);
+        }
+        MessageDispatcher.SendMessage(this, "OnSpinnerGiveReward", num, 3f);
+    }
+
+    /// <summary>
+    /// The add-time ad: the running multiplier gets the time of its slot once more.
+    /// </summary>
+    void OnWatchAndSpinAddTime(IMessage rMessage)
+    {
+        for (int a = 0; a < Rewards.Length; a++)
+        {
+            if (startSpinner && Rewards[a] == "Multiplier" && giveRewards[a] == TotalMultiplier)
+            {
+                timeEventHolder += givetimeEvent[a];
+                ES2.Save<float>(timeEventHolder, "SpinMultiplierTime" + Application.loadedLevelName);
+                break;
+            }
+        }
     }
 
     /// <summary>
@@ -368,6 +403,7 @@ public class SpinHandler : MonoBehaviour
                 TotalMultiplier = 0f;
                 ES2.Save<float>(0, "SpinMultiplierTime" + Application.loadedLevelName);
                 ES2.Save<double>(TotalMultiplier, "SpinMultiplier" + Application.loadedLevelName);
+                MessageDispatcher.SendMessage(this, "OnRefreshGeneratorMoney", 0, 0);
 
                 if (GameObject.Find("WeekendDealsHandler"))
                 {

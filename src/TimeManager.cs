@@ -609,11 +609,10 @@ public class TimeManager : MonoBehaviour
 
 
 
-						// This reads the unsuffixed "AdMultiplierTime" key, not the per-world key
-						// saved elsewhere. If that key is missing, the ad part stays 0.
-						if (ES2.Exists("AdMultiplierTime"))
+						// If the world's boost key is missing, the ad part stays 0.
+						if (ES2.Exists("AdMultiplierTime_" + MoneyManagerObj.worldName))
 						{
-							if (ES2.Load<float>("AdMultiplierTime") == 0)
+							if (ES2.Load<float>("AdMultiplierTime_" + MoneyManagerObj.worldName) == 0)
 							{
 
 								_AdMultiplier = 1;

@@ -213,8 +213,7 @@ public class UpGradeScript : MonoBehaviour {
 
 	void OnRestUpgrades(IMessage rMessage) {		
 		int tempIntTofill = 0;
-		// Holds up to ten unbought upgrades in index order. Slots that are not filled stay 0 and
-		// point at upgrade 0.
+		// Holds up to ten unbought upgrades in index order, trimmed to the slots filled.
 		ArrayTocheck = new int[10];
 		for (int i = 0; i < CashUpgradeObject.Length; i++) {
 			if (StatusList[i]) {
@@ -232,6 +231,7 @@ public class UpGradeScript : MonoBehaviour {
 				}
 			}
 		}	
+		System.Array.Resize(ref ArrayTocheck, tempIntTofill);
 		OnStarChecking = true;
 		StartCoroutine (OnCheckBuy ());
 	}

@@ -1,0 +1,139 @@
+using System;
+using com.ootii.Messages;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The businesses in MainScene: buying levels, earning, managers, multipliers, saves and the
+/// investor reset. The first business (Restaurant) starts at level 1, earns 1 per level in 0.6 s, its
+/// levels cost 4 × 1.07^level and its manager 1000.</summary>
+public class BusinessTests
+{
+	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
+	static GameManager Game { get { return TestWorld.Find<GameManager>("Managers/GameManager"); } }
+	static GeneratorScript Gen(string code) { return TestWorld.Find<GeneratorScript>("Generators/LandScape/" + code); }
+	static void Give(double cash) { MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
+
+	static double Price(int level, int n)
+	{
+		double price = 0;
+		for (int i = 0; i < n; i++) price += 4 * Math.Pow(1.07, level + i);
+		return price;
+	}
+
+	[Fact]
+	public void BuyingX1X10AndMaxChargesTheLevelsPriceAndAddsThem()
+	{
+		TestWorld.Load();
+		Give(1000);
+		Gen("Delivery").OnUnlockGen();
+		Assert.True(ES2.Load<bool>("btnName_Delivery?tag=Status"));
+		Assert.Equal(940, Money.totalMoney, 6);
+
+		GeneratorScript gen = Gen("Restaurant");
+		Game.OnUpgradeProfit("Restaurant");
+		Assert.Equal(2, gen.levelItem);
+		Assert.Equal(940 - Price(1, 1), Money.totalMoney, 6);
+
+		Game.OnChangeMultiplier();
+		Game.OnUpgradeProfit("Restaurant");
+		Assert.Equal(12, gen.levelItem);
+		Assert.Equal(940 - Price(1, 11), Money.totalMoney, 6);
+
+		Game.OnChangeMultiplier();
+		Game.OnChangeMultiplier();
+		Game.OnUpgradeProfit("Restaurant");
+		Assert.True(gen.levelItem > 12);
+		Assert.InRange(Money.totalMoney, 0, Price(gen.levelItem, 1));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void ATappedBusinessPaysOneCycleAndAManagedOneKeepsPaying()
+	{
+		TestWorld.Load();
+		Gen("Restaurant").OnTapGen();
+		Host.Advance(2);
+		Assert.Equal(1, Money.totalMoney);
+
+		Give(1000);
+		Game.OnBuyManager("Restaurant");
+		Host.Advance(5.9f);
+		Assert.Equal(10, Money.totalMoney);
+	}
+
+	[Fact]
+	public void HiringWithoutEnoughCashChangesNothing()
+	{
+		TestWorld.Load();
+		Give(999);
+		Game.OnBuyManager("Restaurant");
+		Assert.False(Gen("Restaurant").hasManagerGen);
+		Assert.False(ES2.Load<bool>("btnName_Restaurant?tag=HasManager"));
+		Assert.Equal(999, Money.totalMoney);
+	}
+
+	[Fact]
+	public void ACashUpgradeMilestonesAndDoubleSpeedChangeWhatACyclePays()
+	{
+		TestWorld.Load();
+		Give(1e17);
+		GeneratorScript gen = Gen("Restaurant");
+		TestWorld.Find<UpGradeScript>("Upgrades/CashUpgradeManager").OnUpProfit(0);
+		Assert.Equal(3, gen.earningsPerCycle);
+
+		// x100: level 101 passes the milestones 25, 50 and 100, each doubling the speed.
+		Game.OnChangeMultiplier();
+		Game.OnChangeMultiplier();
+		Game.OnUpgradeProfit("Restaurant");
+		Assert.Equal(0.6f / 8, gen.tempTime);
+
+		// Level 501: 200, 300 and 400 double it again, and 500 adds x3 to the cash upgrade's x3.
+		for (int i = 0; i < 4; i++) Game.OnUpgradeProfit("Restaurant");
+		Assert.Equal(0.6f / 64, gen.tempTime);
+		Assert.Equal(501 * (3 + 3), gen.earningsPerCycle);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheBusinessesAreThereAgainAfterARestart()
+	{
+		TestWorld.Load();
+		Give(3e5);
+		TestWorld.Find<UpGradeScript>("Upgrades/CashUpgradeManager").OnUpProfit(0);
+		Game.OnUpgradeProfit("Restaurant");
+		Game.OnBuyManager("Restaurant");
+
+		TestWorld.Restart();
+		GeneratorScript gen = Gen("Restaurant");
+		Assert.Equal(2, gen.levelItem);
+		Assert.True(gen.hasManagerGen);
+		Assert.Equal(2 * 3, gen.earningsPerCycle);
+		double before = Money.totalMoney;
+		Host.Advance(1);
+		Assert.True(Money.totalMoney > before);
+	}
+
+	[Fact]
+	public void TheInvestorResetBringsTheBusinessesBackToTheirStart()
+	{
+		TestWorld.Load();
+		Give(4e15);
+		GeneratorScript gen = Gen("Restaurant");
+		TestWorld.Find<UpGradeScript>("Upgrades/CashUpgradeManager").OnUpProfit(0);
+		Gen("Delivery").OnUnlockGen();
+		Game.OnBuyManager("Restaurant");
+		Game.OnChangeMultiplier();
+		Game.OnChangeMultiplier();
+		Game.OnUpgradeProfit("Restaurant");
+
+		// 4e15 earned makes 300 investors; at 2% each the reset's bonus is 6.
+		TestWorld.Find<InvestorManager>("Managers/InvestorManager").OnClaimInvestorsConfirmation("yes");
+		Assert.Equal(1, gen.levelItem);
+		Assert.False(gen.hasManagerGen);
+		Assert.Equal(0.6f, gen.tempTime);
+		Assert.Equal(1 * (1 + 6), gen.earningsPerCycle);
+		Assert.Equal(0, Gen("Delivery").levelItem);
+		Assert.False(ES2.Load<bool>("btnName_Delivery?tag=Status"));
+		Assert.Empty(Host.Errors);
+	}
+}
