@@ -39,6 +39,7 @@ public static class Program
 	/// <summary>Starts the game on a save folder: the splash, then frames until it has handed over to MainScene.</summary>
 	public static string Start(string saveFolder)
 	{
+		Host.Reset();
 		Host.Log = TextWriter.Null;
 		Host.SaveFolder = saveFolder;
 		shown.Clear();
@@ -59,7 +60,8 @@ public static class Program
 		{
 			if (w[0] == "quit") { Host.Quit(); return null; }
 			if (w[0] == "list") return List(w.Length > 1 ? w[1] : "");
-			if (w[0] == "wait" && w.Length > 1) Host.Advance(float.Parse(w[1], CultureInfo.InvariantCulture));
+			// Frames of a tenth of a second; a long wait takes at most 600 frames.
+			if (w[0] == "wait" && w.Length > 1) { float s = float.Parse(w[1], CultureInfo.InvariantCulture); Host.Advance(s, Math.Max(0.1f, s / 600)); }
 			else { Tap(w); Host.Frame(); }
 		}
 		catch (Exception e) { return "error: " + (e is TargetInvocationException ? e.InnerException : e).Message + "\n"; }

@@ -54,10 +54,10 @@ public static class Scenes
 	static void Splash()
 	{
 		made = new Dictionary<string, GameObject>();
-		// The name is not "sollatec_SplashScreen", so SplashScript goes on by itself after the delay;
-		// sign-in only starts when OnStartTime is set, which this scene leaves off.
-		Add<SplashScript>("Main Camera", s => { s.OnGotoScene = "MainScene"; s.delaySceneLoad = 2; });
-		Add<SignInOnClick>("TimeTracker");
+		// SplashScript goes on by itself after the delay. Sign-in starts with the splash (OnStartTime) and
+		// asks "Main Camera" to go on 3 s after it ends, so the splash stays longer than that.
+		Add<SplashScript>("Main Camera", s => { s.OnGotoScene = "MainScene"; s.delaySceneLoad = 4; });
+		Add<SignInOnClick>("TimeTracker", s => { s.OnStartTime = true; s.TimeToLoginAgain = 0.2f; });
 		Add<TimeTrackerScript>("TimeTracker");
 		Add<FirebaseDataBaseScript>("TimeTracker");
 		Add<AdStatsTracker>("TimeTracker");
@@ -92,7 +92,7 @@ public static class Scenes
 			s.goldPacks = new[] { 20, 60, 150, 400, 1000, 2500 };
 		});
 
-		TutorialManager tutorial = Add<TutorialManager>("Managers/TutorialManager", s =>
+		Add<TutorialManager>("Managers/TutorialManager", s =>
 		{
 			s.tutorialStats = new bool[14];
 			s.tutorialObj = new GameObject[14]; s.tutorialObjPort = new GameObject[14];
@@ -108,17 +108,16 @@ public static class Scenes
 			s.IntroMessage = new[] { "Welcome, future sushi tycoon!", "Start with one little restaurant and grow an empire.", "Let's make some money!" };
 			s.HideButtonsLand = new GameObject[9]; s.HideButtonsPort = new GameObject[9];
 		});
+		TimeManager timeManager = Add<TimeManager>("TimeManager", s => { s.MoneyManagerObj = money; s.mainGen = mainGen; s.adMultiplierTimer = 4 * 3600; });
 		Add<GameManager>("Managers/GameManager", s =>
 		{
-			s.MoneyManagerObj = money;
+			s.MoneyManagerObj = money; s.adLimiter = timeManager;
 			s.GameScreens = new GameObject[15]; s.GameScreensPort = new GameObject[15];
 			s.UpgradeScreen = new GameObject[3]; s.UpgradeScreenPort = new GameObject[3];
 			s.upBtn = new GameObject[3]; s.upBtnPort = new GameObject[3];
 			s.menucircle = new GameObject[6]; s.menucirclePort = new GameObject[6];
 			s.UpgradebtnActive = Color.white; s.UpgradebtnDeactive = Color.black;
 		});
-		TimeManager timeManager = Add<TimeManager>("TimeManager", s => { s.MoneyManagerObj = money; s.mainGen = mainGen; s.adMultiplierTimer = 4 * 3600; });
-		made["Managers/GameManager"].GetComponent<GameManager>().adLimiter = timeManager;
 		Add<AdManagerScript>("Managers/AdManager");
 		Add<NetWorkCheck>("Options");
 		Obj("Options").AddComponent<AudioSource>();
@@ -159,7 +158,7 @@ public static class Scenes
 			s.upgradeCost = Many(angelNames.Length, i => Math.Round(10 * Math.Pow(2.5, i)));
 			s.AngelUpgradeObject = new GameObject[angelNames.Length]; s.AngelUpgradeObjectPort = new GameObject[angelNames.Length];
 		});
-		Add<GoldUpGradeScript>("Upgrades/GoldUpgradeManager", s =>
+		GoldUpGradeScript gold = Add<GoldUpGradeScript>("Upgrades/GoldUpgradeManager", s =>
 		{
 			s.MoneyManagerObj = money;
 			s.nameString = new[] { "multiplier", "multiplier", "TimeWarp", "TimeWarp", "TimeWarp", "OnShowQuickBuyUpgrades", "OnShowEzBuyUpgrades" };
@@ -208,7 +207,7 @@ public static class Scenes
 		Add<ShopManager>("Managers/ShopManager", s => { s.generatorsObj = gens; s.mainGen = mainGen; s.MoneyManagerObj = money; s.iapBtns = new GameObject[6]; s.iapBtnsPort = new GameObject[6]; });
 		Add<AdvisorScript>("Managers/Advisor", s =>
 		{
-			s.mainGen = mainGen; s.MoneyManager = money; s.GoldUpgrade = made["Upgrades/GoldUpgradeManager"].GetComponent<GoldUpGradeScript>(); s.genUnlocks_Levels = unlocks;
+			s.mainGen = mainGen; s.MoneyManager = money; s.GoldUpgrade = gold; s.genUnlocks_Levels = unlocks;
 			s.ActiveMultiplerAdvise = true; s.adviseOkaybtn = new GameObject[5]; s.adviseOkaybtn_Port = new GameObject[5];
 		});
 		Add<AdviserChecker>("Managers/Advisor", s => { s.checkIfcanServe = true; s.origColor = Color.white; s.blinkColor = Color.green; });

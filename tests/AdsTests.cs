@@ -115,8 +115,8 @@ public class AdsTests : IDisposable
 	public void TheSplashSignInSignsInAndGoesOnToMainScene()
 	{
 		TestWorld.Load("SplashScreen");
-		TestWorld.Find<SignInOnClick>("TimeTracker").SignInWithPlayGames();
-		Host.Advance(5);
+		Host.RunMain(() => TestWorld.Find<SignInOnClick>("TimeTracker").SignInWithPlayGames());
+		Host.Advance(7);
 		Assert.Equal("MainScene", Application.loadedLevelName);
 		Assert.Equal("local-player", FirebaseAuth.DefaultInstance.CurrentUser.UserId);
 		Assert.Empty(Host.Errors);

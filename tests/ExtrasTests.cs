@@ -43,7 +43,7 @@ public class ExtrasTests
 		Assert.False(boost.watchbtn.activeSelf);
 		Assert.True(boost.continueBtn.activeSelf);
 
-		Host.Advance(6 * 14400, 60);
+		Host.Advance(6 * 14400, 600);
 		Assert.False(boost.adMultiplierStatus);
 		Assert.Equal(1, gen.earningsPerCycle);
 	}
@@ -56,10 +56,11 @@ public class ExtrasTests
 		Watch("admultiplier");
 		MyCustomMessage reminder = null;
 		MessageDispatcher.AddListener("OnSetCustomNotification", m => reminder = (MyCustomMessage)m, true);
+		float left = boost.adTimerHolder;
 		Host.Quit();
-		Assert.Equal(boost.adTimerHolder, NotificationManager.Scheduled.Single(n => n.Id == 2).Delay.TotalSeconds, 0);
+		Assert.Equal(left, NotificationManager.Scheduled.Single(n => n.Id == 2).Delay.TotalSeconds, 0);
 		Host.Frame(1);
-		Assert.Equal(boost.adTimerHolder, reminder.NotificationTime, 0);
+		Assert.Equal(left, reminder.NotificationTime);
 		Assert.StartsWith("Ohayou!", reminder.NotificationMessage);
 		Assert.Empty(Host.Errors);
 	}
@@ -98,9 +99,9 @@ public class ExtrasTests
 		MessageDispatcher.SendMessage(null, "OnSpinnerGiveReward", 0, 0);
 		Assert.Equal(2, gen.earningsPerCycle);
 		Watch("WatchSpinAddtime");
-		Host.Advance(7000, 10);
+		Host.Advance(7000, 100);
 		Assert.Equal(2, spin.TotalMultiplier);
-		Host.Advance(200, 10);
+		Host.Advance(200, 100);
 		Assert.Equal(0, spin.TotalMultiplier);
 		Assert.Equal(1, gen.earningsPerCycle);
 	}
@@ -115,11 +116,11 @@ public class ExtrasTests
 		Assert.False(deal.dealBtns[0].activeSelf);
 
 		deal.dealWeekDays = new[] { DateTime.Now.DayOfWeek };
-		HireFirstManager();
 		MessageDispatcher.SendMessage(null, "OnSpinnerGiveReward", 6, 0);
 		Host.Advance(1810, 10);
 		Assert.True(deal.dealBtns[0].activeSelf);
 
+		HireFirstManager();
 		MoneyManager money = TestWorld.Find<MoneyManager>("Managers/MoneyManager");
 		double before = money.totalMoney;
 		deal.OnTakeWeekendDeal();
@@ -157,7 +158,7 @@ public class ExtrasTests
 		Assert.True(journey.OnStartTime);
 		Assert.InRange(journey.timeShowup, 10790, 10800);
 
-		Host.Advance(10800, 60);
+		Host.Advance(10800, 600);
 		Assert.False(journey.OnStartTime);
 		Assert.Equal(10, TestWorld.Find<MoneyManager>("Managers/MoneyManager").TotalGold);
 	}

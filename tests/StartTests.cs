@@ -8,7 +8,6 @@ public class StartTests
 	[Fact]
 	public void SplashHandsOverAndABusinessIsBoughtAndEarns()
 	{
-		Host.Reset();
 		Program.Start(TestWorld.NewSaveFolder());
 		Assert.Equal("MainScene", Application.loadedLevelName);
 		for (int i = 0; i < 5; i++)

@@ -41,7 +41,7 @@ namespace Firebase.Database
 			return new DatabaseReference(path.Concat(pathString.Split('/')).ToArray());
 		}
 
-		/// <summary>Replaces the value at this path (a number, bool, string or a dictionary of them); null removes it.</summary>
+		/// <summary>Replaces the value at this path: a number, bool, string or a dictionary of them.</summary>
 		public Task SetValueAsync(object value)
 		{
 			lock (FirebaseDatabase.server)
@@ -53,8 +53,7 @@ namespace Firebase.Database
 					if (!(node[path[i]] is JsonObject next)) node[path[i]] = next = new JsonObject();
 					node = next;
 				}
-				if (value == null) node.Remove(path[path.Length - 1]);
-				else node[path[path.Length - 1]] = JsonSerializer.SerializeToNode(value);
+				node[path[path.Length - 1]] = JsonSerializer.SerializeToNode(value);
 				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FirebaseDatabase.File)));
 				System.IO.File.WriteAllText(FirebaseDatabase.File, root.ToJsonString());
 			}
