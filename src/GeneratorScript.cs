@@ -24,7 +24,6 @@ public class GeneratorScript : MonoBehaviour {
 	public TextMeshProUGUI progressText;
 	public GameObject buyBtn;
 	public GameObject buyBtnPort;
-	public GameObject tapBtn;
 
 	private MoneyManager MoneyManagerObj;
 	private string code;
@@ -212,7 +211,6 @@ public class GeneratorScript : MonoBehaviour {
 
 	void OnUpdateSpeed (IMessage rMessage) {
 		tempTime /= 2;
-		timeLeft = Math.Min (timeLeft, tempTime);
 		OnSaveGen ();
 	}
 
