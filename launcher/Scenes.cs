@@ -171,6 +171,7 @@ public static class Scenes
 		});
 		Add<QuickBuyManager>("Upgrades/QuickBuy", s => s.mainMoney = money);
 		Add<EzBuyUpgradeScript>("Upgrades/EzBuy", s => s.mainMoney = money);
+		Add<UpgradeCalutulator>("Upgrades/Calculator", s => s.moneyHandler = money);
 
 		// Milestones: every business doubles its speed up to level 400, then trebles its profit.
 		UnlockMasterScripts titles = Add<UnlockMasterScripts>("Unlocks");

@@ -1,0 +1,74 @@
+using System;
+using com.ootii.Messages;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The daily gold and the free timed Reward.</summary>
+public class RewardsTests
+{
+	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
+	static DailyRewardScript Daily { get { return TestWorld.Find<DailyRewardScript>("DailyRewardManager"); } }
+	static RewardManager Reward { get { return TestWorld.Find<RewardManager>("RewardManager"); } }
+
+	// The player quits and comes back the given number of days after the last collect.
+	static void ComeBack(int days)
+	{
+		Host.Quit();
+		ES2.Save(Convert.ToString(DateTime.Now.AddDays(-days)), "PlayDate");
+		TestWorld.Load("MainScene", Host.SaveFolder);
+	}
+
+	static double Collect()
+	{
+		double before = Money.TotalGold;
+		Daily.OnCollectReward();
+		return Money.TotalGold - before;
+	}
+
+	[Fact]
+	public void TheDailyGoldComesOnceADayAndItsStreakMovesOnOrStartsOver()
+	{
+		TestWorld.Load();
+		Assert.False(Daily.dailyRewardbtn.activeSelf);
+		ComeBack(1);
+		Assert.True(Daily.dailyRewardbtn.activeSelf);
+		Assert.Equal(5, Collect());
+		Assert.False(Daily.dailyRewardbtn.activeSelf);
+		TestWorld.Restart();
+		Assert.False(Daily.dailyRewardbtn.activeSelf);
+		ComeBack(1);
+		Assert.Equal(10, Collect());
+		ComeBack(2);
+		Assert.True(Daily.dailyRewardbtn.activeSelf);
+		Assert.Equal(5, Collect());
+	}
+
+	[Fact]
+	public void TheFreeRewardPaysItsChipsAfterTheAdAndIsBackWhenItsTimeHasRun()
+	{
+		TestWorld.Load();
+		TestWorld.Restart();
+		// The saved state is read 1.5 s of game time after the start; Find by path sees only shown objects.
+		Host.Advance(1.3f);
+		Assert.Null(GameObject.Find("RewardManager/rewardbtn"));
+		Host.Advance(0.3f);
+		Assert.NotNull(GameObject.Find("RewardManager/rewardbtn"));
+
+		Reward.OnStartRewardTime();
+		MessageDispatcher.SendMessage("ad", "OnShowReward", 0, 0);
+		Assert.True(Reward.rewardPopupClaim.activeSelf);
+		double before = Money.TotalGold;
+		Reward.OnCloseClaimReward();
+		Assert.Equal(Reward.rewardTextClaim.text, Money.TotalGold - before + " Golds");
+
+		// Four hours to wait: two played, two away.
+		Reward.OncloseRewardPopup();
+		Assert.False(Reward.rewardbtn.activeSelf);
+		Host.Advance(7200, 60);
+		Host.Quit();
+		ES2.Save(DateTime.Now.AddHours(-2).AddSeconds(-30).ToBinary().ToString(), "sysString");
+		TestWorld.Load("MainScene", Host.SaveFolder);
+		Host.Advance(1.5f);
+		Assert.True(Reward.rewardbtn.activeSelf);
+	}
+}
