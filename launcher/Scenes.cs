@@ -236,7 +236,7 @@ public static class Scenes
 		Add<ConveyorScript>("Managers/Conveyor", s =>
 		{
 			s.giftBoxPrefab = Host.Placeholder("GiftBox", Obj("Prefabs").transform); s.CashPrefab = coin;
-			s.coinWeight = 40; s.gensWeight = 30; s.bigcoinWeight = 15; s.gens15Weight = 14;
+			s.coinWeight = 40; s.gensWeight = 30; s.bigcoinWeight = 15; s.gens15Weight = 14; s.StartMoving = true; s.countdownSpawn = true;
 		});
 		Add<IconFxSCale>("Managers/CashIcon", s => s.nameIcon = "Cash");
 		Add<IconFxSCale>("Managers/GoldIcon", s => s.nameIcon = "RocketFuel");

@@ -258,6 +258,7 @@ public class InvestorManager : MonoBehaviour
 			this.TotalReset = ES2.Load<int>("TotalReset" + this.nameWorld) + 1;
 			ES2.Save<int>(this.TotalReset, "TotalReset" + this.nameWorld);
 			this.OnCloseClaimPopup();
+			bool noReset = this.noresetClaim;
 			this.OnCloseClaimWithChipsPopup();
 			double num;
 			// Subtracts sacrificed investors only while some remain; num2 is the floored total
@@ -282,7 +283,7 @@ public class InvestorManager : MonoBehaviour
 			// A reset claim passes the bonus multiplier into the generator reset and clears gold
 			// unlocks and the per-investor bonus. A gold claim keeps progress and only charges
 			// noresetGoldAmount.
-			if (!this.noresetClaim)
+			if (!noReset)
 			{
 				MessageDispatcher.SendMessage(this, "OnResetAllGenerator", num2, 0f);
 				MessageDispatcher.SendMessage(this, "OnResetAllDataAngle", 0, 0f);

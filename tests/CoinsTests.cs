@@ -1,33 +1,129 @@
+using System;
 using System.Linq;
+using AppAdvisory.Ads;
 using com.ootii.Messages;
+using GoogleMobileAds.Api;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class CoinsTests
+/// <summary>Coins: the gift boxes on the belt, the coins they drop flying to their counter, and the rolling
+/// bonus coins.</summary>
+public class CoinsTests : IDisposable
 {
 	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
+	static void Click(GameObject o) { o.GetComponent<Button>().onClick.Invoke(); }
+	static GameObject[] All(string name) { return Host.Objects.Where(o => o.name == name).ToArray(); }
+	ConveyorScript belt;
 
-	[Fact]
-	public void Explore()
+	public void Dispose() { RewardBasedVideoAd.FailToLoad = false; AdsManager.CloseEarly = false; }
+
+	// With 1000 in cash, no box comes until tutorial 10 is done; then one comes and is tapped. The weights
+	// make the roll pick the given reward (0 coins, 1 gold, 2 big cash offer, 3 big gold offer).
+	void TapBox(int pick)
 	{
 		TestWorld.Load();
 		MessageDispatcher.SendMessage("test", "OnIncrementMoney", 1000.0, 0);
-		TutorialManager t = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
-		t.OnTutorialShowEvent(10); t.OnCloseTutorialUsingChar(10);
-		ConveyorScript c = TestWorld.Find<ConveyorScript>("Managers/Conveyor");
-		System.Console.WriteLine("tut " + t.tutorialStats[10] + " sm " + c.StartMoving + " cd " + c.countdownSpawn);
-		c.StartMoving = true; c.countdownSpawn = true;
-		Host.Advance(151, 1);
-		var boxes = Host.Objects.Where(o => o.name.StartsWith("GiftBox")).ToList();
-		System.Console.WriteLine("boxes " + string.Join(",", boxes.Select(b => b.name + ":" + b.transform.parent?.name)));
-		boxes.Last().GetComponent<Button>().onClick.Invoke();
-		System.Console.WriteLine("offered " + c.Offered);
-		Host.Frame(); Host.Frame(); Host.Frame(); Host.Frame(); Host.Frame();
-		var coins = Host.Objects.Where(o => o.GetComponent<CoinScript>() != null).ToList();
-		System.Console.WriteLine("coins " + string.Join(",", coins.Select(b => b.name + ":" + b.transform.parent?.name + ":" + b.GetComponent<CoinScript>().enabled+ b.activeInHierarchy)));
-		System.Console.WriteLine("money " + Money.totalMoney + " gold " + Money.TotalGold + " errors " + string.Join("\n", Host.Errors));
-		Host.Advance(5);
-		System.Console.WriteLine("money " + Money.totalMoney + " gold " + Money.TotalGold + " errors " + string.Join("\n", Host.Errors));
+		belt = TestWorld.Find<ConveyorScript>("Managers/Conveyor");
+		Host.Advance(belt.timeShowup + 1, 1);
+		Assert.Empty(All("GiftBox(Clone)"));
+		TutorialManager tutorial = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
+		tutorial.OnTutorialShowEvent(10);
+		tutorial.OnCloseTutorialUsingChar(10);
+		float[] w = new float[4];
+		w[pick] = 99;
+		belt.coinWeight = w[0]; belt.gensWeight = w[1]; belt.bigcoinWeight = w[2]; belt.gens15Weight = w[3];
+		Host.Advance(belt.timeShowup + 1, 1);
+		Click(All("GiftBox(Clone)")[0]);
+		Host.Advance(0.5f);
+	}
+
+	[Fact]
+	public void ATappedCoinSendsEveryCoinToItsCounterWhichPaysAndPulses()
+	{
+		TapBox(0);
+		GameObject[] coins = All("Coin(Clone)");
+		Assert.Equal(5, coins.Length);
+		Transform icon = GameObject.Find("Managers/CashIcon").transform;
+		Click(coins[0]);
+		float peak = 0;
+		for (int i = 0; i < 11; i++) { Host.Frame(); peak = Math.Max(peak, icon.localScale.x); }
+		// Each coin carries 5% of the cash; untapped, they would rest a second before flying.
+		Assert.Equal(1250, Money.totalMoney, 6);
+		Assert.Empty(All("Coin(Clone)"));
+		Assert.True(peak > 1.2f);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AGoldBoxDropsThreeGold()
+	{
+		TapBox(1);
+		Host.Advance(4);
+		Assert.Equal(3, Money.TotalGold);
+		Assert.Equal(1000, Money.totalMoney);
+		Assert.Empty(All("GiftBox(Clone)"));
+	}
+
+	[Fact]
+	public void TheBigCashOfferPaysTwiceTheCashOnceItsAdIsWatched()
+	{
+		TapBox(2);
+		Transform offer = belt.OfferPopup[0].transform.GetChild(0);
+		Assert.True(belt.OfferPopup[0].activeSelf);
+		Assert.Equal(Money.GetStringForValue(2000), offer.GetChild(2).GetComponent<TextMeshProUGUI>().text);
+		TestWorld.Find<NetWorkCheck>("Options").networkState = true;
+		Click(offer.GetChild(4).gameObject);
+		Host.Advance(2);
+		Click(belt.OfferPopupReward[0].transform.GetChild(0).GetChild(4).gameObject);
+		Host.Advance(3);
+		Assert.Equal(3000, Money.totalMoney, 6);
+	}
+
+	[Fact]
+	public void AnOfferAdClosedEarlyPaysNothingAndTheBoxesComeAgain()
+	{
+		RewardBasedVideoAd.FailToLoad = true;
+		AdsManager.CloseEarly = true;
+		TapBox(3);
+		TestWorld.Find<NetWorkCheck>("Options").networkState = true;
+		Click(belt.OfferPopup[0].transform.GetChild(0).GetChild(4).gameObject);
+		Host.Advance(belt.timeShowup + 2, 1);
+		Assert.Equal(0, Money.TotalGold);
+		Assert.False(belt.OfferPopupReward[0].activeSelf);
+		Assert.Equal(2, All("GiftBox(Clone)").Count(b => b.GetComponent<Button>().enabled));
+	}
+
+	static void LevelTo25(GeneratorScript gen) { MessageDispatcher.SendMessage("test", "OnAdvisorUpgrade" + gen.name, 25.0 - gen.levelItem, 0); }
+
+	// Whether the bonus coins roll by within the longest wait (10 s, then 180 s).
+	static bool Rolled(BonusController bonus)
+	{
+		for (int i = 0; i < 200; i++)
+		{
+			Host.Advance(1, 1);
+			if (bonus.BottomBunos[0].activeSelf) return true;
+		}
+		return false;
+	}
+
+	[Fact]
+	public void OnceFiveBusinessesReachLevel25BonusCoinsRollByAndATapPays()
+	{
+		TestWorld.Load();
+		MessageDispatcher.SendMessage("test", "OnIncrementMoney", 1e15, 0);
+		BonusController bonus = TestWorld.Find<BonusController>("Managers/BonusController");
+		// The first of the five is the last to reach level 25.
+		foreach (GeneratorScript gen in bonus.generators.Skip(1).Take(4)) LevelTo25(gen);
+		Assert.False(Rolled(bonus));
+		LevelTo25(bonus.generators[0]);
+		Assert.True(Rolled(bonus));
+
+		double before = Money.totalMoney;
+		bonus.OnBonusCoins(bonus.coinObj[0]);
+		double paid = Money.totalMoney - before;
+		Assert.Contains(paid, bonus.randomCoin);
+		Assert.Equal("$" + paid, All("BonusText(Clone)").Single().GetComponent<TextMeshPro>().text);
 	}
 }

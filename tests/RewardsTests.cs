@@ -3,7 +3,7 @@ using com.ootii.Messages;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The daily gold and the free timed Reward.</summary>
+/// <summary>The daily gold and the free timed reward.</summary>
 public class RewardsTests
 {
 	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
@@ -16,6 +16,14 @@ public class RewardsTests
 		Host.Quit();
 		ES2.Save(Convert.ToString(DateTime.Now.AddDays(-days)), "PlayDate");
 		TestWorld.Load("MainScene", Host.SaveFolder);
+	}
+
+	static void AwayHours(double hours)
+	{
+		Host.Quit();
+		ES2.Save(DateTime.Now.AddHours(-hours).ToBinary().ToString(), "sysString");
+		TestWorld.Load("MainScene", Host.SaveFolder);
+		Host.Advance(1.5f);
 	}
 
 	static double Collect()
@@ -46,7 +54,9 @@ public class RewardsTests
 	[Fact]
 	public void TheFreeRewardPaysItsChipsAfterTheAdAndIsBackWhenItsTimeHasRun()
 	{
+		// The first start only sets the clock at 0; the reward is there from the next start on.
 		TestWorld.Load();
+		Host.Advance(2);
 		TestWorld.Restart();
 		// The saved state is read 1.5 s of game time after the start; Find by path sees only shown objects.
 		Host.Advance(1.3f);
@@ -61,14 +71,12 @@ public class RewardsTests
 		Reward.OnCloseClaimReward();
 		Assert.Equal(Reward.rewardTextClaim.text, Money.TotalGold - before + " Golds");
 
-		// Four hours to wait: two played, two away.
+		// Four hours to wait: two played, one away, then one more away.
 		Reward.OncloseRewardPopup();
-		Assert.False(Reward.rewardbtn.activeSelf);
 		Host.Advance(7200, 60);
-		Host.Quit();
-		ES2.Save(DateTime.Now.AddHours(-2).AddSeconds(-30).ToBinary().ToString(), "sysString");
-		TestWorld.Load("MainScene", Host.SaveFolder);
-		Host.Advance(1.5f);
+		AwayHours(1);
+		Assert.False(Reward.rewardbtn.activeSelf);
+		AwayHours(1.01);
 		Assert.True(Reward.rewardbtn.activeSelf);
 	}
 }

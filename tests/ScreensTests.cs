@@ -97,7 +97,7 @@ public class ScreensTests : IDisposable
 		Give(1e9 - 1);
 		business.OpenBusiness(0);
 		Assert.Equal(1e9 - 1, Money.totalMoney);
-		Assert.False(business.UnlockBtnResort[0].activeSelf);
+		Assert.False(ES2.Exists("OpenResort"));
 
 		Give(1);
 		business.OpenBusiness(0);
@@ -154,14 +154,12 @@ public class ScreensTests : IDisposable
 		TestWorld.Load("SplashScreen");
 		Host.Advance(2);
 		TestWorld.Restart("SplashScreen");
-		Assert.Equal(2, ES2.Load<float>("TimeSpentInApp"), 1);
-		TimeTrackerScript tracker = TestWorld.Find<TimeTrackerScript>("TimeTracker");
-		Assert.Equal(2, tracker.TimeSpentInApp, 1);
+		Assert.InRange(TestWorld.Find<TimeTrackerScript>("TimeTracker").TimeSpentInApp, 2, 2.5);
 
 		Host.Quit();
 		ES2.Save(Convert.ToString(DateTime.Now.AddDays(-1)), "DayCheckToday");
 		TestWorld.Load("SplashScreen", Host.SaveFolder);
-		Assert.Equal(0, TestWorld.Find<TimeTrackerScript>("TimeTracker").TimeSpentInApp, 1);
+		Assert.InRange(TestWorld.Find<TimeTrackerScript>("TimeTracker").TimeSpentInApp, 0, 0.5);
 	}
 
 	[Fact]

@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using com.ootii.Messages;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The investors ("Grand Masters"): claimed by the reset or for gold, spent on investor upgrades; and
+/// the rating request's reward.</summary>
+public class InvestorTests
+{
+	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
+	static InvestorManager Investors { get { return TestWorld.Find<InvestorManager>("Managers/InvestorManager"); } }
+	static GeneratorScript Gen(string code) { return TestWorld.Find<GeneratorScript>("Generators/LandScape/" + code); }
+	static void Give(double cash) { MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
+	static void Claim() { Investors.OnClaimInvestors(); Investors.OnClaimInvestorsConfirmation("yes"); }
+
+	[Fact]
+	public void AResetClaimCountsTheInvestorsHeldFromEarlierClaims()
+	{
+		TestWorld.Load();
+		Give(4e15);
+		Investors.OnClaimInvestors();
+		Assert.True(Investors.ClaimChipsPopup[0].activeSelf);
+		Investors.OnClaimInvestorsConfirmation("yes");
+		Assert.Equal(300, Investors.TotalAngel);
+		// 25e15 earned in all makes 750: 450 new, 750 held, at 2% each.
+		Give(21e15);
+		Claim();
+		Assert.Equal(750, Investors.TotalAngel);
+		Assert.Equal(1 + 15, Gen("Restaurant").earningsPerCycle, 6);
+	}
+
+	[Fact]
+	public void AGoldClaimCosts20GoldAndKeepsTheProgress()
+	{
+		TestWorld.Load();
+		Give(4e15);
+		MessageDispatcher.SendMessage("test", "OnIncrementGold", 25.0, 0);
+		Investors.OnClaimInvestors();
+		Investors.OnClaimPopupNoReset_Chips();
+		Assert.True(Investors.ClaimWithChipsPopup[0].activeSelf);
+		Investors.OnClaimInvestorsConfirmation("yes");
+		Assert.Equal(5, Money.TotalGold);
+		Assert.Equal(300, Investors.TotalAngel);
+		Assert.Equal(4e15, Money.totalMoney);
+	}
+
+	[Fact]
+	public void AGoldClaimWithoutTwentyGoldIsRefused()
+	{
+		TestWorld.Load();
+		Give(4e15);
+		MessageDispatcher.SendMessage("test", "OnIncrementGold", 19.0, 0);
+		Investors.OnClaimInvestors();
+		Investors.OnClaimPopupNoReset_Chips();
+		Assert.True(Investors.OnShowNotEnoughGold[0].activeSelf);
+		Assert.False(Investors.ClaimWithChipsPopup[0].activeSelf);
+		Assert.Equal(19, Money.TotalGold);
+		Assert.Equal(0, Investors.TotalAngel);
+	}
+
+	[Fact]
+	public void AnInvestorUpgradeSpendsInvestorsAndMultipliesItsBusinessesProfit()
+	{
+		TestWorld.Load();
+		AngelUpGradeScript upgrades = TestWorld.Find<AngelUpGradeScript>("Upgrades/AngelUpgradeManager");
+		// Upgrade 9, "Sushi Home Delivery Surge": Delivery x3 for 38147 investors.
+		upgrades.OnUpProfit(9);
+		Assert.False(upgrades.angelSpenTpopUp[0].activeSelf);
+		Give(1e20);
+		Claim();
+		Give(60);
+		Gen("Delivery").OnUnlockGen();
+		double earnings = Gen("Delivery").earningsPerCycle;
+		upgrades.OnUpProfit(9);
+		Assert.True(upgrades.angelSpenTpopUp[0].activeSelf);
+		upgrades.OnAcceptSpendProgrammer();
+		Assert.Equal(47434 - 38147, Investors.TotalAngel);
+		Assert.Equal(3 * earnings, Gen("Delivery").earningsPerCycle, 6);
+	}
+
+	// A managed business runs and tutorial 3 is done: the rating request comes after its wait.
+	static RateReviewScript AskToRate()
+	{
+		TestWorld.Load();
+		Give(1000);
+		TestWorld.Find<GameManager>("Managers/GameManager").OnBuyManager("Restaurant");
+		TutorialManager tutorial = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
+		tutorial.OnTutorialShowEvent(3);
+		tutorial.OnCloseTutorialUsingChar(3);
+		RateReviewScript rate = TestWorld.Find<RateReviewScript>("RateReviewHandler");
+		rate.OnCheckIfHasRateReview();
+		Host.Advance(rate.timeShowup + 10, 10);
+		Assert.True(rate.rateReviewObj[0].activeSelf);
+		return rate;
+	}
+
+	static void Click(RateReviewScript rate, string button)
+	{
+		rate.rateReviewObj[0].transform.GetChild(1).Find(button).GetComponent<Button>().onClick.Invoke();
+	}
+
+	[Fact]
+	public void RatingOpensTheStoreAndPaysTwelveHoursOfTimeWarpOnceOnComingBack()
+	{
+		RateReviewScript rate = AskToRate();
+		Click(rate, "YesBtn");
+		Assert.Equal(rate.GplayRateMeLink, Host.OpenedUrls.Single());
+		GeneratorScript gen = Gen("Restaurant");
+		double before = Money.totalMoney;
+		Host.Pause(true);
+		Host.Pause(false);
+		Host.Pause(true);
+		Host.Pause(false);
+		Assert.Equal(12 * 3600 * gen.earningsPerCycle / gen.tempTime, Money.totalMoney - before, 3);
+		Assert.True(rate.rateReviewObjReward[0].activeSelf);
+	}
+
+	// The player quits and comes back the given hours later (the quit's time is saved that much earlier).
+	static RateReviewScript Away(int hours)
+	{
+		Host.Quit();
+		ES2.Save(DateTime.Now.AddHours(-hours).ToBinary().ToString(), "RateReviewTimeLeftOffline");
+		TestWorld.Load("MainScene", Host.SaveFolder);
+		RateReviewScript rate = TestWorld.Find<RateReviewScript>("RateReviewHandler");
+		rate.OnCheckIfHasRateReview();
+		return rate;
+	}
+
+	[Fact]
+	public void LaterAsksAgainADayLater()
+	{
+		Click(AskToRate(), "NoBtn");
+		Assert.False(Away(23).rateReviewObj[0].activeSelf);
+		RateReviewScript rate = Away(2);
+		Assert.True(rate.rateReviewObj[0].activeSelf);
+		Assert.Equal("<color=#FF4F00FF>+24 hours Time-warp.</color>", rate.rateReviewObj[0].transform.GetChild(1).Find("RewardText").GetComponent<TextMeshProUGUI>().text);
+	}
+}
