@@ -12,7 +12,8 @@ using TMPro;
 /// </summary>
 public static class Scenes
 {
-	public const string World = "Sushi";
+	// The world's name; the extra businesses (BusinessManagerScript) open only in "Bitcoin".
+	public const string World = "Bitcoin";
 	public static readonly string[] Codes = { "Restaurant", "Delivery", "Sake", "GreenTea", "Cart", "ChefSchool", "SalmonFarm", "FishingBoat", "FishMarket", "Franchise" };
 	public static readonly string[] Names = { "Sushi Restaurant", "Sushi Home Delivery", "Sake", "Green Tea", "Sushi Cart", "Sushi Chef School", "Salmon Farm", "Deep Sea Fishing", "Fish Market", "Sushi Franchise" };
 	static readonly double[] Prices = { 4, 60, 720, 8640, 103680, 1244160, 14929920, 179159040, 2149908480, 25798901760 };

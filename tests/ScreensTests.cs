@@ -90,7 +90,7 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
-	public void OpeningABusinessIsChargedOnlyWhenAffordableAndWaitsOutsideBitcoin()
+	public void OpeningABusinessIsChargedOnlyWhenAffordableAndOpensWhenItsCountdownEnds()
 	{
 		TestWorld.Load();
 		BusinessManagerScript business = TestWorld.Find<BusinessManagerScript>("Managers/BusinessManager");
@@ -106,9 +106,11 @@ public class ScreensTests : IDisposable
 		Assert.False(business.launchBtnResort[0].activeSelf);
 		Assert.Equal("OPENING", business.UnlockBtnResort[0].GetComponentInChildren<TextMeshProUGUI>().text);
 		Assert.Equal(3600, ES2.Load<float>("OpenResort"));
-		// The countdown runs only in the world "Bitcoin"; this scene's world is another.
-		Host.Advance(5);
-		Assert.Equal(3600, business.TimeBusinessUnlock[0]);
+		Host.Advance(3590, 10);
+		Assert.False(business.launchBtnResort[0].activeSelf);
+		Host.Advance(20, 10);
+		Assert.True(business.launchBtnResort[0].activeSelf);
+		Assert.Equal(0, ES2.Load<float>("OpenResort"));
 	}
 
 	[Fact]
