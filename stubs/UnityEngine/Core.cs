@@ -107,7 +107,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { Host.StopCoroutines(this); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
