@@ -2,16 +2,15 @@ using System;
 using com.ootii.Messages;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>The businesses in MainScene: buying levels, earning, managers, multipliers, saves and the
 /// investor reset. The first business (Restaurant) starts at level 1, earns 1 per level in 0.6 s, its
 /// levels cost 4 × 1.07^level and its manager 1000.</summary>
 public class BusinessTests
 {
-	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
 	static GameManager Game { get { return TestWorld.Find<GameManager>("Managers/GameManager"); } }
 	static GeneratorScript Gen(string code) { return TestWorld.Find<GeneratorScript>("Generators/LandScape/" + code); }
-	static void Give(double cash) { MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
 
 	static double Price(int level, int n)
 	{

@@ -7,12 +7,12 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestWorld;
 
 /// <summary>Coins: the gift boxes on the belt, the coins they drop flying to their counter, and the rolling
 /// bonus coins.</summary>
 public class CoinsTests : IDisposable
 {
-	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
 	static void Click(GameObject o) { o.GetComponent<Button>().onClick.Invoke(); }
 	static GameObject[] All(string name) { return Host.Objects.Where(o => o.name == name).ToArray(); }
 	ConveyorScript belt;

@@ -5,15 +5,14 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestWorld;
 
 /// <summary>The investors ("Grand Masters"): claimed by the reset or for gold, spent on investor upgrades; and
 /// the rating request's reward.</summary>
 public class InvestorTests
 {
-	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
 	static InvestorManager Investors { get { return TestWorld.Find<InvestorManager>("Managers/InvestorManager"); } }
 	static GeneratorScript Gen(string code) { return TestWorld.Find<GeneratorScript>("Generators/LandScape/" + code); }
-	static void Give(double cash) { MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
 	static void Claim() { Investors.OnClaimInvestors(); Investors.OnClaimInvestorsConfirmation("yes"); }
 
 	[Fact]

@@ -3,14 +3,13 @@ using com.ootii.Messages;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>The cash and the gold: offline earnings, spending, the investor reset, saves and the number
 /// formatting.</summary>
 public class MoneyTests
 {
-	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
 	static GameManager Game { get { return TestWorld.Find<GameManager>("Managers/GameManager"); } }
-	static void Give(double cash) { MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
 
 	// The player quits, is away an hour (the quit's time is saved an hour earlier) and comes back.
 	public static void AwayAnHour()

@@ -2,11 +2,11 @@ using System;
 using com.ootii.Messages;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>The daily gold and the free timed reward.</summary>
 public class RewardsTests
 {
-	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
 	static DailyRewardScript Daily { get { return TestWorld.Find<DailyRewardScript>("DailyRewardManager"); } }
 	static RewardManager Reward { get { return TestWorld.Find<RewardManager>("RewardManager"); } }
 

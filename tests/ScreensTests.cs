@@ -3,15 +3,14 @@ using com.ootii.Messages;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>Menus, screens and the layout; single cash upgrades and the quick buttons; the extra businesses;
 /// changing world; tap and time tracking; the milestones gallery.</summary>
 public class ScreensTests : IDisposable
 {
-	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
 	static GameManager Game { get { return TestWorld.Find<GameManager>("Managers/GameManager"); } }
 	static UpGradeScript Upgrades { get { return TestWorld.Find<UpGradeScript>("Upgrades/CashUpgradeManager"); } }
-	static void Give(double cash) { MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
 
 	public void Dispose() { Host.Orientation = DeviceOrientation.LandscapeLeft; }
 

@@ -2,12 +2,11 @@ using com.ootii.Messages;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 /// <summary>Plain slips mended in place: each test fails with the slip back.</summary>
 public class SlipsTests
 {
-	static MoneyManager Money { get { return TestWorld.Find<MoneyManager>("Managers/MoneyManager"); } }
-	static void Give(double cash) { MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
 	static GeneratorScript Gen(string code) { return TestWorld.Find<GeneratorScript>("Generators/LandScape/" + code); }
 
 	[Fact]

@@ -34,6 +34,11 @@ public static class TestWorld
 		Load(scene, Host.SaveFolder);
 	}
 
+	public static MoneyManager Money { get { return Find<MoneyManager>("Managers/MoneyManager"); } }
+
+	/// <summary>Cash earned, as the game's scripts pay it.</summary>
+	public static void Give(double cash) { com.ootii.Messages.MessageDispatcher.SendMessage("test", "OnIncrementMoney", cash, 0); }
+
 	public static T Find<T>(string path) where T : Component
 	{
 		return GameObject.Find(path).GetComponent<T>();
