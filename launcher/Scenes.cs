@@ -280,7 +280,7 @@ public static class Scenes
 		Add<ArrowLocation>("Scenery/Arrow");
 		Obj("Scenery/TutorialArrow").AddComponent<UnityEngine.UI.Image>();
 		Add<ArrowLocationTutorial>("Scenery/TutorialArrow");
-		foreach (string badge in new[] { "Shop", "Upgrades", "Managers", "Investors" }) Add<MenuNotifyScript>("Menu/" + badge, s => s.name = badge);
+		foreach (string badge in new[] { "Shop", "Upgrades", "Managers", "Investors" }) Add<MenuNotifyScript>("Menu/" + badge);
 		foreach (GeneratorScript gen in gens) Add<UnlockScriptGenerator>("Generators/LandScape/" + gen.name);
 
 		Add<SpinnerTutorial>("Managers/SpinnerTutorial", s =>

@@ -193,7 +193,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentTransform;
@@ -253,7 +253,6 @@ namespace UnityEngine
 		}
 
 		public void Rotate(Vector3 eulers) { localEulerAngles = localEulerAngles + eulers; }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 
 	public class RectTransform : Transform
@@ -314,8 +313,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public string state;
-		public void Play(string stateName) { state = stateName; }
+		public void Play(string stateName) { }
 	}
 
 	public class Canvas : Behaviour { public int sortingOrder; }
@@ -384,7 +382,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		internal static System.Random source = new System.Random(1);
+		internal static System.Random source = new System.Random();
+		public static void InitState(int seed) { source = new System.Random(seed); }
 		public static int Range(int min, int max) { return max <= min ? min : source.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)source.NextDouble() * (max - min); }
 		public static float value { get { return (float)source.NextDouble(); } }
