@@ -134,6 +134,19 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
+	public void ChangingToASceneThatIsNotThereKeepsTheGamePlayable()
+	{
+		TestWorld.Load();
+		MoneyManager before = Money;
+		TestWorld.Find<AvatarOption>("Managers/Avatar").OnChangeScene("Nowhere");
+		Host.Advance(1);
+		Assert.Same(before, Money);
+		TestWorld.Find<GeneratorScript>("Generators/LandScape/Restaurant").OnTapGen();
+		Host.Advance(1.5f);
+		Assert.Equal(1, Money.totalMoney);
+	}
+
+	[Fact]
 	public void TapsAreCountedAcrossARestartAndStartOverAfterTwoDays()
 	{
 		TestWorld.Load();

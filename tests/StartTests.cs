@@ -23,4 +23,16 @@ public class StartTests
 		Assert.Contains("totalMoneyText: $2.72", Program.Command("wait 1"));
 		Assert.Empty(Host.Errors);
 	}
+
+	// The player's other acts from the prompt: leaving schedules the reminders and coming back cancels them;
+	// turning the device swaps the layouts.
+	[Fact]
+	public void LeavingComingBackAndTurningReachTheGame()
+	{
+		Program.Start(TestWorld.NewSaveFolder());
+		Assert.Contains("[notification 3 in 1.00:00:00]", Program.Command("leave"));
+		Assert.Contains("[notifications] all cancelled", Program.Command("back"));
+		Assert.Contains("portraitPanel: shown", Program.Command("turn"));
+		Assert.Contains("landscapePanel: shown", Program.Command("turn"));
+	}
 }
