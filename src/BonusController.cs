@@ -57,8 +57,8 @@ public class BonusController : MonoBehaviour {
         {
             yield return new WaitForSeconds(0.5f);
             var status5 = 0;
-            // Counting stops at the first generator below level 25, so only the first five in
-            // array order decide; with fewer than five generators the bonus never starts.
+            // Counting stops at the first generator below level 25 and must come to exactly five,
+            // so it is given the five it watches; with fewer the bonus never starts.
             for (int i = 0; i < generators.Length; i++)
             {
                 if (generators[i].levelItem >= 25)

@@ -1,3 +1,4 @@
+using System.Linq;
 using com.ootii.Messages;
 using TMPro;
 using UnityEngine;
@@ -65,5 +66,16 @@ public class SlipsTests
 		TestWorld.Load();
 		RateReviewScript rate = TestWorld.Find<RateReviewScript>("RateReviewHandler");
 		Assert.StartsWith("Help us by rating the game.", rate.rateReviewObj[0].transform.GetChild(1).Find("Message").GetComponent<TextMeshProUGUI>().text);
+	}
+
+	[Fact]
+	public void BonusCoinsRollWithSixBusinessesAtLevel25()
+	{
+		TestWorld.Load();
+		Give(1e15);
+		foreach (string code in Scenes.Codes.Take(6)) MessageDispatcher.SendMessage("test", "OnAdvisorUpgrade" + code, 25.0 - Gen(code).levelItem, 0);
+		GameObject coin = TestWorld.Find<BonusController>("Managers/BonusController").BottomBunos[0];
+		for (int i = 0; i < 200 && !coin.activeSelf; i++) Host.Advance(1, 1);
+		Assert.True(coin.activeSelf);
 	}
 }
