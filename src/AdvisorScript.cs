@@ -532,12 +532,17 @@ public class AdvisorScript : MonoBehaviour
 
 
     /// <summary>
-    /// Button entry point from the multi-advice rows. It sets typeUpgrade from the row's fixed
-    /// string, so a different suggestion left in typeUpgrade does not matter.
+    /// Button entry point from the multi-advice rows. It runs the row's own cost method first, so
+    /// OnUpgrade acts on that row's suggestion, not on the one the last cost method left.
     /// </summary>
     public void OnUpgradeMultipler(string stringName)
     {
         MessageDispatcher.SendMessage(this, "PopButton", 1, 0);
+        if (stringName == "Upgrade") cost_To_Advise();
+        else if (stringName == "Unlock") cost_To_UnlockGenerator();
+        else if (stringName == "HireManager") cost_To_HireManagerGenerator();
+        else if (stringName == "UpgradeOffline") cost_To_UpgradeOffline();
+        else if (stringName == "UpgradeChips") cost_To_UpgradeChips();
         typeUpgrade = stringName;
         OnUpgrade();
     }

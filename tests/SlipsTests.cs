@@ -78,4 +78,18 @@ public class SlipsTests
 		for (int i = 0; i < 200 && !coin.activeSelf; i++) Host.Advance(1, 1);
 		Assert.True(coin.activeSelf);
 	}
+
+	[Fact]
+	public void AnAdvisorRowActsOnItsOwnSuggestion()
+	{
+		TestWorld.Load();
+		Give(31500);
+		MessageDispatcher.SendMessage("test", "OnIncrementGold", 10.0, 0);
+		AdvisorScript advisor = TestWorld.Find<AdvisorScript>("Managers/Advisor");
+		advisor.OnShowTip();
+		// Row 1, "Unlock Sushi Home Delivery", though the gold row is filled after it.
+		advisor.adviseOkaybtn[1].transform.Find("HireBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.Equal(1, Gen("Delivery").levelItem);
+		Assert.Equal(0, Gen("Sake").levelItem);
+	}
 }
