@@ -30,8 +30,7 @@ public class QuickBuyManager : MonoBehaviour
         MessageDispatcher.AddListener("OnChangeStatusBuying", OnChangeStatusBuying, true);
         MessageDispatcher.AddListener("OnChangeStatusBuying_Angle", OnChangeStatusBuying_Angle, true);
 
-        // Shows the buttons every time this component is enabled, whether or not quick-buy was
-        // unlocked before.
+        // Shows the buttons if quick-buy was unlocked before, and hides them otherwise.
         OnActiveQuickBuy();
     }
     void OnDisable()
@@ -145,15 +144,16 @@ public class QuickBuyManager : MonoBehaviour
 
     private void OnActiveQuickBuy()
     {
-        // Only activates the buttons; price, tint and interactability come from the status
-        // messages.
+        // Only shows the buttons once the unlock is saved; price, tint and interactability come
+        // from the status messages.
+        bool unlocked = ES2.Exists("OnShowQuickBuyUpgrades_" + mainMoney.worldName);
         for (int i = 0; i < quickBuyBtn.Length; i++)
         {
-            quickBuyBtn[i].SetActive(true);
+            quickBuyBtn[i].SetActive(unlocked);
         }
         for (int i = 0; i < quickBuyBtn_Angle.Length; i++)
         {
-            quickBuyBtn_Angle[i].SetActive(true);
+            quickBuyBtn_Angle[i].SetActive(unlocked);
         }
     }
 

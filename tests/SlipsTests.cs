@@ -92,4 +92,17 @@ public class SlipsTests
 		Assert.Equal(1, Gen("Delivery").levelItem);
 		Assert.Equal(0, Gen("Sake").levelItem);
 	}
+
+	[Fact]
+	public void BuyAllShowsOnlyOnceBoughtAndStaysAfterARestart()
+	{
+		System.Func<bool> shown = () => TestWorld.Find<QuickBuyManager>("Upgrades/QuickBuy").quickBuyBtn[0].activeSelf;
+		TestWorld.Load();
+		Assert.False(shown());
+		MessageDispatcher.SendMessage("test", "OnIncrementGold", 20.0, 0);
+		TestWorld.Find<GoldUpGradeScript>("Upgrades/GoldUpgradeManager").OnUpProfit(5);
+		Assert.True(shown());
+		TestWorld.Restart();
+		Assert.True(shown());
+	}
 }
