@@ -41,6 +41,7 @@ public class AdController : MonoBehaviour
 
     private bool appLovinAvailable;
     private bool appLovinFinishAds;
+    private bool admobRewarded;
 
     void OnEnable()
     {
@@ -124,6 +125,7 @@ public class AdController : MonoBehaviour
         // The reward goes through the OnAdDoneShow message, sent 0.5 seconds later, instead of
         // being granted here.
         MessageDispatcher.SendMessage(this, "OnAdDoneShow", 0, 0.5f);
+        admobRewarded = true;
 
         MessageDispatcher.SendMessage(this, "OnGA_Report_Ads", "AdmobAdPlayed", 0f);
     }
@@ -133,6 +135,9 @@ public class AdController : MonoBehaviour
         // Clearing playingAds here lets OnPickAdToShow accept the next request once the ad is
         // closed.
         playingAds = false;
+        // Closed before its reward, it takes the same path as an unfinished fallback video.
+        if (!admobRewarded) OnFailToWatchAds();
+        admobRewarded = false;
         // A new ad is requested right after closing, so the next OnCheckAds can pick Admob again.
         this.RequestRewardBasedVideo();
     }
@@ -467,6 +472,7 @@ public class AdController : MonoBehaviour
     }
     void OnFailToWatchAds()
     {
+        MessageDispatcher.SendMessage(this, "OnMusicSuspend", 2, 0f);
         if (adNameUsed == "WatchSpecialUfoOffer")
         {
             MessageDispatcher.SendMessage(this, "WatchSpecialUfoOffer_Fail", 0, 0f);
@@ -475,7 +481,7 @@ public class AdController : MonoBehaviour
 
     /// <summary>
     /// A completed video gives the reward 0.5 seconds later through OnAdDoneShow. An unfinished one
-    /// gives no reward and reports a failure only for the UFO offer.
+    /// gives no reward, brings the music back and reports a failure only for the UFO offer.
     /// </summary>
     void Method(bool success)
     {

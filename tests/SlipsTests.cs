@@ -105,4 +105,30 @@ public class SlipsTests
 		TestWorld.Restart();
 		Assert.True(shown());
 	}
+
+	[Fact]
+	public void AnAdMobAdClosedEarlyBringsTheMusicBackAndTheBoxesComeAgain()
+	{
+		GoogleMobileAds.Api.RewardBasedVideoAd.CloseEarly = true;
+		try
+		{
+			TestWorld.Load();
+			Give(1000);
+			TutorialManager tutorial = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
+			tutorial.OnTutorialShowEvent(10);
+			tutorial.OnCloseTutorialUsingChar(10);
+			// Every box holds the big gold offer, whose ad is then closed early.
+			ConveyorScript belt = TestWorld.Find<ConveyorScript>("Managers/Conveyor");
+			belt.coinWeight = belt.gensWeight = belt.bigcoinWeight = 0; belt.gens15Weight = 99;
+			Host.Advance(belt.timeShowup + 1, 1);
+			Host.Objects.First(o => o.name == "GiftBox(Clone)").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Host.Advance(0.5f);
+			TestWorld.Find<NetWorkCheck>("Options").networkState = true;
+			belt.OfferPopup[0].transform.GetChild(0).GetChild(4).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Host.Advance(belt.timeShowup + 2, 1);
+			Assert.True(TestWorld.Find<AudioSource>("Music").isPlaying);
+			Assert.Equal(2, Host.Objects.Count(o => o.name == "GiftBox(Clone)" && o.GetComponent<UnityEngine.UI.Button>().enabled));
+		}
+		finally { GoogleMobileAds.Api.RewardBasedVideoAd.CloseEarly = false; }
+	}
 }
