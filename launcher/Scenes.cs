@@ -249,7 +249,7 @@ public static class Scenes
 			s.rewardNum = new[] { 5, 10, 15, 20, 25, 50 };
 			s.rewardText = new TextMeshProUGUI[6]; s.rewardTextPort = new TextMeshProUGUI[6]; s.coverReward = new GameObject[6]; s.coverRewardPort = new GameObject[6];
 		});
-		Add<StartPackScript>("StarterPackManager", s => { s.mainMoney = money; s.timeEvent = 24 * 3600; });
+		Add<StartPackScript>("StarterPackManager", s => { s.mainMoney = money; s.timeEvent = 72 * 3600; });
 		// The deal's and the journey's buttons are hidden until their scripts show them.
 		foreach (GameObject b in Add<WeekendDealsHandler>("WeekendDealsHandler").dealBtns) b.SetActive(false);
 		foreach (GameObject b in Add<ExplorationScriptNew>("Exploration").explorationBtns) b.SetActive(false);

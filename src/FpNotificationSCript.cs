@@ -139,7 +139,7 @@ public class FpNotificationSCript : MonoBehaviour {
 				if (Application.loadedLevelName == "MainScene"){
 					if(GameObject.Find("StarterPackManager")){
 						float sP = GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().timeEventHolder;
-						if (sP > 0f) {
+						if (sP > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
 							// Fires 3 hours (10800 s) before the starter pack ends. If fewer
 							// remain, the slot is skipped.
 							timerM = sP - (60 * 60 *3);
@@ -160,7 +160,7 @@ public class FpNotificationSCript : MonoBehaviour {
 				// NotifyCheck stays false.
 				if(GameObject.Find("StarterPackManager")){
 					float sP = GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().timeEventHolder;
-					if (sP > 0f) {
+					if (sP > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
 						timerM = sP - (60 * 60 *24);
 						NotifyCheck = true;
 						if (timerM < 0) {

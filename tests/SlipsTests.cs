@@ -131,4 +131,22 @@ public class SlipsTests
 		}
 		finally { GoogleMobileAds.Api.RewardBasedVideoAd.CloseEarly = false; }
 	}
+
+	[Fact]
+	public void TheStarterPackRemindersComeOnlyWhileThePackIsOnOffer()
+	{
+		System.Func<int> reminders = () => Assets.SimpleAndroidNotifications.NotificationManager.Scheduled.Count(n => n.Id == 6 || n.Id == 7);
+		TestWorld.Load();
+		Host.Pause(true);
+		Assert.Equal(0, reminders());
+		Host.Pause(false);
+		TutorialManager tutorial = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
+		tutorial.OnTutorialShowEvent(13);
+		tutorial.OnCloseTutorialUsingChar(13);
+		TestWorld.Find<StartPackScript>("StarterPackManager").OnShowStarterPackFromUpgrade();
+		Host.Advance(1);
+		Host.Pause(true);
+		// "Ends in 3 hours" and "ends tomorrow": the pack lasts more than a day.
+		Assert.Equal(2, reminders());
+	}
 }
