@@ -100,7 +100,7 @@ public class GeneratorScript : MonoBehaviour {
 	}
 
 	void OnDisable () {
-		OnSaveGen ();
+		OnSaveCycle ();
 		MessageDispatcher.RemoveListener ("On" + code, OnGenMessage, true);
 		MessageDispatcher.RemoveListener ("OnUpdateMultiplier", OnUpdateMultiplier, true);
 		MessageDispatcher.RemoveListener ("OnAdvisorUnlock" + code, OnAdvisorBuy, true);
@@ -117,12 +117,12 @@ public class GeneratorScript : MonoBehaviour {
 
 	void OnApplicationPause (bool pauseStatus) {
 		if (pauseStatus) {
-			OnSaveGen ();
+			OnSaveCycle ();
 		}
 	}
 
 	void OnApplicationQuit () {
-		OnSaveGen ();
+		OnSaveCycle ();
 	}
 
 	void Update () {
@@ -296,6 +296,12 @@ public class GeneratorScript : MonoBehaviour {
 	// The price of the level n levels above the current one, as AdvisorScript computes it.
 	double LevelPrice (int n) {
 		return AmountUpgrade * Math.Pow (1 + percentIncrease, levelItem + n);
+	}
+
+	// Everything else is saved as it changes, so leaving saves only the running cycle, and not over
+	// what other scripts saved for this business (UnlockSript.OnSimulateGen).
+	void OnSaveCycle () {
+		ES2.Save (timeLeft, genKey + "time_GenLeft");
 	}
 
 	void OnSaveGen () {

@@ -149,4 +149,21 @@ public class SlipsTests
 		// "Ends in 3 hours" and "ends tomorrow": the pack lasts more than a day.
 		Assert.Equal(2, reminders());
 	}
+
+	[Fact]
+	public void ASimulatedBusinessComesBackAsSetAndATappedCycleGoesOnAfterARestart()
+	{
+		TestWorld.Load();
+		Give(60);
+		Gen("Delivery").OnUnlockGen();
+		Gen("Delivery").OnTapGen();
+		TestWorld.Restart();
+		Host.Advance(4);
+		Assert.Equal(60, Money.totalMoney);
+
+		TestWorld.Find<UnlockSript>("Unlocks/Sake").OnSimulateGen();
+		Host.Advance(8);
+		Assert.Equal(25, Gen("Sake").levelItem);
+		Assert.True(Gen("Sake").hasManagerGen);
+	}
 }
