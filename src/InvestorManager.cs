@@ -364,7 +364,7 @@ public class InvestorManager : MonoBehaviour
 		this.TotalAngel = 0.0;
 		ES2.Save<double>(this.TotalAngel, "TotalAngel_" + this.MoneyManagerObj.worldName);
 		ES2.Save<double>(0.0, "TotalLifeTimeEarning" + this.nameWorld);
-		ES2.Save<double>(0.0, "TotalAngelScrifice" + this.nameWorld);
+		ES2.Save<double>(0.0, "TotalAngelSacrifice_" + this.nameWorld);
 		ES2.Save<int>(0, "TotalUpgrades" + this.nameWorld);
 		ES2.Save<int>(0, "TotalAngelUnlock" + this.nameWorld);
 		ES2.Save<int>(0, "GoldUnlock_" + this.nameWorld);

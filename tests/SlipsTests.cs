@@ -166,4 +166,24 @@ public class SlipsTests
 		Assert.Equal(25, Gen("Sake").levelItem);
 		Assert.True(Gen("Sake").hasManagerGen);
 	}
+
+	[Fact]
+	public void TheFullResetForgetsTheSpentInvestors()
+	{
+		TestWorld.Load();
+		InvestorManager investors = TestWorld.Find<InvestorManager>("Managers/InvestorManager");
+		Give(4e15);
+		investors.OnClaimInvestorsConfirmation("yes");
+		AngelUpGradeScript upgrades = TestWorld.Find<AngelUpGradeScript>("Upgrades/AngelUpgradeManager");
+		// 10 of the 300 investors spent, then the full reset.
+		upgrades.OnUpProfit(0);
+		upgrades.OnAcceptSpendProgrammer();
+		investors.TempResetAll();
+		// 25e15 earned in all makes 450 new; 144e15 makes 1050 more, counted with the 450 held, none spent.
+		Give(21e15);
+		investors.OnClaimInvestorsConfirmation("yes");
+		Give(119e15);
+		investors.OnClaimInvestorsConfirmation("yes");
+		Assert.Equal(1 + 1500 * 0.02, Gen("Restaurant").earningsPerCycle, 6);
+	}
 }
