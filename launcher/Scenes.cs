@@ -227,7 +227,7 @@ public static class Scenes
 		});
 		Add<BonusController>("Managers/BonusController", s =>
 		{
-			s.generators = gens; s.randomCoin = new double[] { 100, 500, 1000, 5000 }; s.timeCoin = new float[] { 60, 120, 180 }; s.delayTimeCoin = new float[] { 5, 10 }; s.timeMoveCoin = 8;
+			s.generators = gens.Take(5).ToArray(); s.randomCoin = new double[] { 100, 500, 1000, 5000 }; s.timeCoin = new float[] { 60, 120, 180 }; s.delayTimeCoin = new float[] { 5, 10 }; s.timeMoveCoin = 8;
 			s.tmproPrefab = Host.Placeholder("BonusText", Obj("Prefabs").transform);
 			s.tmproPrefab.AddComponent<TmproAnimBonus>().timeMove = 1;
 			s.coinPrefab = Host.Placeholder("BonusCoin", Obj("Prefabs").transform);
@@ -249,7 +249,7 @@ public static class Scenes
 			s.rewardNum = new[] { 5, 10, 15, 20, 25, 50 };
 			s.rewardText = new TextMeshProUGUI[6]; s.rewardTextPort = new TextMeshProUGUI[6]; s.coverReward = new GameObject[6]; s.coverRewardPort = new GameObject[6];
 		});
-		Add<StartPackScript>("StarterPackManager", s => { s.mainMoney = money; s.timeEvent = 24 * 3600; });
+		Add<StartPackScript>("StarterPackManager", s => { s.mainMoney = money; s.timeEvent = 72 * 3600; });
 		// The deal's and the journey's buttons are hidden until their scripts show them.
 		foreach (GameObject b in Add<WeekendDealsHandler>("WeekendDealsHandler").dealBtns) b.SetActive(false);
 		foreach (GameObject b in Add<ExplorationScriptNew>("Exploration").explorationBtns) b.SetActive(false);
