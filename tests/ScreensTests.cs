@@ -69,10 +69,11 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
-	public void UnlockedEzBuyStaysAndBuysTheFirstUpgradeWhenAffordable()
+	public void UnlockedQuickAndEzBuyStayAndBuyTheFirstUpgradeWhenAffordable()
 	{
 		TestWorld.Load();
 		MessageDispatcher.SendMessage("test", "OnShowEzBuyUpgrades", 0, 0);
+		MessageDispatcher.SendMessage("test", "OnShowQuickBuyUpgrades", 0, 0);
 		TestWorld.Restart();
 		EzBuyUpgradeScript ezBuy = TestWorld.Find<EzBuyUpgradeScript>("Upgrades/EzBuy");
 		GameObject quickBuy = TestWorld.Find<QuickBuyManager>("Upgrades/QuickBuy").quickBuyBtn[0];
