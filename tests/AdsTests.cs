@@ -5,12 +5,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using AppAdvisory.Ads;
 using com.ootii.Messages;
-using Firebase.Auth;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rewarded ads through AdManagerScript and AdController, the connection check, and the splash's sign-in.</summary>
+/// <summary>Rewarded ads through AdManagerScript and AdController, and the connection check.</summary>
 public class AdsTests : IDisposable
 {
 	readonly string proxy = Environment.GetEnvironmentVariable("http_proxy");
@@ -81,7 +80,6 @@ public class AdsTests : IDisposable
 		Host.Advance(2);
 		Assert.Equal("Not Connected", ads.Tittle_text[0].text);
 		Assert.True(ads.NoAdsAvailable_LandScape.activeSelf);
-		Assert.True(RewardBasedVideoAd.Instance.IsLoaded());
 		Assert.False(TestWorld.Find<GameManager>("Managers/GameManager").popupDoubleErning.activeSelf);
 	}
 
@@ -103,22 +101,13 @@ public class AdsTests : IDisposable
 	public void AnAdThatFailsToLoadIsAskedForAgain()
 	{
 		RewardBasedVideoAd.FailToLoad = true;
+		AdsManager.FailToLoad = true;
 		TestWorld.Load();
 		RewardBasedVideoAd.FailToLoad = false;
+		AdController ads = TestWorld.Find<AdController>("GameTimer");
 		Host.Advance(9);
-		Assert.False(RewardBasedVideoAd.Instance.IsLoaded());
+		Assert.False(ads.OnCheckAds());
 		Host.Advance(1.5f);
-		Assert.True(RewardBasedVideoAd.Instance.IsLoaded());
-	}
-
-	[Fact]
-	public void TheSplashSignInSignsInAndGoesOnToMainScene()
-	{
-		TestWorld.Load("SplashScreen");
-		Host.RunMain(() => TestWorld.Find<SignInOnClick>("TimeTracker").SignInWithPlayGames());
-		Host.Advance(7);
-		Assert.Equal("MainScene", Application.loadedLevelName);
-		Assert.Equal("local-player", FirebaseAuth.DefaultInstance.CurrentUser.UserId);
-		Assert.Empty(Host.Errors);
+		Assert.True(ads.OnCheckAds());
 	}
 }

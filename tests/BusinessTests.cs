@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static TestWorld;
 
-/// <summary>The businesses in MainScene: buying levels, earning, managers, multipliers, saves and the
-/// investor reset. The first business (Restaurant) starts at level 1, earns 1 per level in 0.6 s, its
+/// <summary>The businesses in MainScene: buying levels, earning, managers, multipliers, saves and the earnings
+/// ticker. The first business (Restaurant) starts at level 1, earns 1 per level in 0.6 s, its
 /// levels cost 4 × 1.07^level and its manager 1000.</summary>
 public class BusinessTests
 {
@@ -113,26 +113,13 @@ public class BusinessTests
 	}
 
 	[Fact]
-	public void TheInvestorResetBringsTheBusinessesBackToTheirStart()
+	public void TheTickerShowsWhatEachBusinessEarnsACycle()
 	{
 		TestWorld.Load();
-		Give(4e15);
-		GeneratorScript gen = Gen("Restaurant");
-		TestWorld.Find<UpGradeScript>("Upgrades/CashUpgradeManager").OnUpProfit(0);
-		Gen("Delivery").OnUnlockGen();
-		Game.OnBuyManager("Restaurant");
-		Game.OnChangeMultiplier();
-		Game.OnChangeMultiplier();
+		Give(10);
 		Game.OnUpgradeProfit("Restaurant");
-
-		// 4e15 earned makes 300 investors; at 2% each the reset's bonus is 6.
-		TestWorld.Find<InvestorManager>("Managers/InvestorManager").OnClaimInvestorsConfirmation("yes");
-		Assert.Equal(1, gen.levelItem);
-		Assert.False(gen.hasManagerGen);
-		Assert.Equal(0.6f, gen.tempTime);
-		Assert.Equal(1 * (1 + 6), gen.earningsPerCycle);
-		Assert.Equal(0, Gen("Delivery").levelItem);
-		Assert.False(ES2.Load<bool>("btnName_Delivery?tag=Status"));
-		Assert.Empty(Host.Errors);
+		Host.Advance(1);
+		string shown = TestWorld.Find<Scroll>("Managers/Ticker").tinkerText1.GetComponent<TMPro.TextMeshProUGUI>().text;
+		Assert.StartsWith("Sushi Restaurant $2.00 <sprite name=PriceUp> Sushi Home Delivery $0.00 ", shown);
 	}
 }

@@ -5,8 +5,8 @@ using com.ootii.Messages;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The timed extras: the ad boost and its reminder, the wheel's spin, the weekend deal, Sensei's
-/// journey and the 100 million report.</summary>
+/// <summary>The timed extras: the ad boost and its reminder, the wheel's spins and its tutorial, the weekend
+/// deal, Sensei's journey and the 100 million report.</summary>
 public class ExtrasTests
 {
 	// A rewarded ad has played to its end: AdController hands out what it was watched for.
@@ -134,8 +134,10 @@ public class ExtrasTests
 	public void SenseisJourneyRunsItsCourseAcrossARestart()
 	{
 		TestWorld.Load();
-		ES2.Save(1, "ShowStarterPackFirstTime");
-		TestWorld.Restart();
+		TutorialManager tutorial = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
+		tutorial.OnTutorialShowEvent(13);
+		tutorial.OnCloseTutorialUsingChar(13);
+		TestWorld.Find<StartPackScript>("StarterPackManager").OnShowStarterPackFromUpgrade();
 		Host.Advance(1);
 		ExplorationScriptNew journey = TestWorld.Find<ExplorationScriptNew>("Exploration");
 		ExplorationTutorial hints = TestWorld.Find<ExplorationTutorial>("Managers/ExplorationTutorial");
@@ -176,5 +178,32 @@ public class ExtrasTests
 		Assert.Equal(1, reports);
 		Host.Advance(125, 1);
 		Assert.Equal(1, reports);
+	}
+
+	[Fact]
+	public void TheFreeSpinOpensTheWheelWithItsTutorialStepsAndGreatGoesBackToTheWheel()
+	{
+		TestWorld.Load();
+		SpinHandler spin = TestWorld.Find<SpinHandler>("Managers/SpinHandler");
+		SpinnerTutorial tutorial = TestWorld.Find<SpinnerTutorial>("Managers/SpinnerTutorial");
+		// Sensei's journey ends, and brings the free spin.
+		TestWorld.Find<ExplorationScriptNew>("Exploration").OnStartExploration();
+		Host.Advance(14400, 600);
+		Assert.True(spin.freespinBtn[0].activeSelf);
+		Assert.True(tutorial.TutorialObj[0].activeSelf);
+
+		spin.OnShowSpinner();
+		Assert.True(spin.SpinWheelPanel[0].activeSelf);
+		Assert.True(tutorial.TutorialObj[1].activeSelf);
+		tutorial.OnSkipTutorial(1);
+		Assert.False(tutorial.TutorialObj[1].activeSelf || tutorial.TutorialObj[2].activeSelf);
+		Assert.Equal(new[] { true, true, true, false }, ES2.LoadList<bool>("SpinnerTutorial"));
+
+		MessageDispatcher.SendMessage(null, "OnSpinnerGiveReward", 1, 0);
+		Transform result = spin.SpinWheelPanel[0].transform.GetChild(7);
+		Assert.True(result.gameObject.activeSelf);
+		result.Find("okaybtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.False(result.gameObject.activeSelf);
+		Assert.True(spin.SpinWheelPanel[0].transform.GetChild(6).gameObject.activeSelf);
 	}
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The gold upgrade tab, the advisor's gold tip, the gold achievements and the particle pool.</summary>
+/// <summary>The gold upgrade tab and the gold shop, the advisor's gold tip, the gold achievements and the particle pool.</summary>
 public class GoldTests
 {
 	MoneyManager money;
@@ -137,19 +137,6 @@ public class GoldTests
 	}
 
 	[Fact]
-	public void TheInvestorResetStartsTheGoldAchievementsOver()
-	{
-		Load(0);
-		LevelAll(10);
-		TestWorld.Find<InvestorManager>("Managers/InvestorManager").OnClaimInvestorsConfirmation("yes");
-		Assert.Equal(0, ES2.Load<int>("GoldUnlock_" + Scenes.World));
-
-		LevelAll(10);
-		Assert.Equal(10, money.TotalGold);
-		Assert.Empty(Host.Errors);
-	}
-
-	[Fact]
 	public void AMilestonesParticleIsHandedOutAgainByThePool()
 	{
 		Load(0);
@@ -164,5 +151,29 @@ public class GoldTests
 		Assert.True(particle.gameObject.activeSelf);
 		Assert.False(particle.GetComponent<ParticleSystem>().isStopped);
 		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void TheShopsAdBoostIsChargedInGoldAndRaisesTheProfits()
+	{
+		Load(10);
+		GeneratorScript restaurant = TestWorld.Find<GeneratorScript>("Generators/LandScape/Restaurant");
+		shop.OnBoostGold(10);
+		shop.OnConfirmBuyWarp(0);
+		Host.Advance(0.6f);
+		Assert.Equal(0, money.TotalGold);
+		Assert.True(restaurant.earningsPerCycle > 1);
+	}
+
+	[Fact]
+	public void ATimeWarpPaysTheManagedBusinessesIncomeForItsDays()
+	{
+		Load(10);
+		TestWorld.Give(1000);
+		TestWorld.Find<GameManager>("Managers/GameManager").OnBuyManager("Restaurant");
+		Buy(2);
+		shop.OnConfirmBuyWarp(0);
+		Assert.Equal(0, money.TotalGold);
+		Assert.Equal(24 * 3600 / 0.6, money.totalMoney, 1);
 	}
 }

@@ -13,22 +13,58 @@ public class InvestorTests
 {
 	static InvestorManager Investors { get { return TestWorld.Find<InvestorManager>("Managers/InvestorManager"); } }
 	static GeneratorScript Gen(string code) { return TestWorld.Find<GeneratorScript>("Generators/LandScape/" + code); }
+	static GameManager Game { get { return TestWorld.Find<GameManager>("Managers/GameManager"); } }
 	static void Claim() { Investors.OnClaimInvestors(); Investors.OnClaimInvestorsConfirmation("yes"); }
 
+	// At x10: each business opened or raised by ten levels, so all reach the gold achievement of level 10.
+	static void LevelAllByTen()
+	{
+		foreach (string code in Scenes.Codes)
+			if (Gen(code).levelItem == 0) Gen(code).OnUnlockGen(); else Game.OnUpgradeProfit(code);
+	}
+
+	// 4e15 earned makes 300 investors, at 2% each a bonus of 6. The reset starts the cash, the businesses
+	// and the gold achievements over; the lifetime earnings and the claimed investors stay, across a restart too.
 	[Fact]
-	public void AResetClaimCountsTheInvestorsHeldFromEarlierClaims()
+	public void AResetClaimStartsOverWithTheInvestorsBonusAndCountsThemOnce()
 	{
 		TestWorld.Load();
 		Give(4e15);
+		Game.OnChangeMultiplier();
+		LevelAllByTen();
+		Game.OnUpgradeProfit("Restaurant");
+		Game.OnUpgradeProfit("Restaurant");
+		TestWorld.Find<UpGradeScript>("Upgrades/CashUpgradeManager").OnUpProfit(0);
+		Game.OnBuyManager("Restaurant");
+		GeneratorScript gen = Gen("Restaurant");
+		Assert.Equal(0.3f, gen.tempTime);
+		Assert.Equal("300", Investors.TotalAngelToClaimText.text);
 		Investors.OnClaimInvestors();
 		Assert.True(Investors.ClaimChipsPopup[0].activeSelf);
 		Investors.OnClaimInvestorsConfirmation("yes");
+
 		Assert.Equal(300, Investors.TotalAngel);
-		// 25e15 earned in all makes 750: 450 new, 750 held, at 2% each.
+		Assert.Equal(0, Money.totalMoney);
+		Assert.Equal(0, Money.seasonEarnings);
+		Assert.Equal(4e15, Money.lifeTimeEarnings);
+		Assert.Equal("$0.00", Money.totalMoneyText.text);
+		Assert.Equal(1, gen.levelItem);
+		Assert.False(gen.hasManagerGen);
+		Assert.Equal(0.6f, gen.tempTime);
+		Assert.Equal(1 * (1 + 6), gen.earningsPerCycle);
+		Assert.Equal(0, Gen("Delivery").levelItem);
+		Assert.Equal(0, ES2.Load<int>("GoldUnlock_" + Scenes.World));
 		Give(21e15);
+		LevelAllByTen();
+		Assert.Equal(10, Money.TotalGold);
+
+		// 25e15 earned in all makes 750: 450 new, and the 750 held make a bonus of 15.
+		TestWorld.Restart();
+		Assert.Equal(450, Investors.numAngelInvestor);
 		Claim();
 		Assert.Equal(750, Investors.TotalAngel);
 		Assert.Equal(1 + 15, Gen("Restaurant").earningsPerCycle, 6);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
@@ -85,7 +121,7 @@ public class InvestorTests
 	{
 		TestWorld.Load();
 		Give(1000);
-		TestWorld.Find<GameManager>("Managers/GameManager").OnBuyManager("Restaurant");
+		Game.OnBuyManager("Restaurant");
 		TutorialManager tutorial = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
 		tutorial.OnTutorialShowEvent(3);
 		tutorial.OnCloseTutorialUsingChar(3);

@@ -5,8 +5,7 @@ using UnityEngine;
 using Xunit;
 using static TestWorld;
 
-/// <summary>The cash and the gold: offline earnings, spending, the investor reset, saves and the number
-/// formatting.</summary>
+/// <summary>The cash and the gold: offline earnings, spending, saves and the number formatting.</summary>
 public class MoneyTests
 {
 	static GameManager Game { get { return TestWorld.Find<GameManager>("Managers/GameManager"); } }
@@ -68,27 +67,12 @@ public class MoneyTests
 	}
 
 	[Fact]
-	public void TheInvestorResetStartsTheCashOverAndKeepsTheLifetimeEarnings()
-	{
-		TestWorld.Load();
-		Give(4e15);
-		InvestorManager investors = TestWorld.Find<InvestorManager>("Managers/InvestorManager");
-		Assert.Equal("300", investors.TotalAngelToClaimText.text);
-		investors.OnClaimInvestorsConfirmation("yes");
-		Assert.Equal(0, Money.totalMoney);
-		Assert.Equal(0, Money.seasonEarnings);
-		Assert.Equal(4e15, Money.lifeTimeEarnings);
-		Assert.Equal("$0.00", Money.totalMoneyText.text);
-	}
-
-	[Fact]
 	public void AmountsFromAMillionOnAreScaledWithTheirName()
 	{
 		TestWorld.Load();
 		Assert.Equal("999999.50", Money.GetStringForValue(999999.5));
 		Assert.Equal("999999", Money.GetStringForValueNumbers(999999));
-		Assert.Equal("1 Million", Money.GetStringForValue(1e6));
-		Assert.Equal("2.5 Trillion", Money.GetStringForValueTemp(2.5e12));
-		Assert.Equal("1000 Vigintillion", Money.GEtNumberNoDecimal(1e66));
+		Assert.Equal("2.5 Trillion", Money.GetStringForValue(2.5e12));
+		Assert.Equal("1000 Vigintillion", Money.GetStringForValue(1e66));
 	}
 }

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
 using com.ootii.Messages;
 using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The settings panel (sound, music, links) and the tutorials.</summary>
+/// <summary>The settings panel (sound, music, links), the tutorials and help panels, and the analytics.</summary>
 public class SettingsTests
 {
 	static SettingScript Settings { get { return TestWorld.Find<SettingScript>("Options"); } }
@@ -82,5 +83,30 @@ public class SettingsTests
 		Assert.False(Tutorial.IntoTutorialLand.activeSelf);
 		Assert.True(Tutorial.tutorialStats[0]);
 		Assert.False(Tutorial.tutorialStats[4]);
+	}
+
+	[Fact]
+	public void AHelpPanelShowsItsTopicAndCloses()
+	{
+		TestWorld.Load();
+		HelpManagerScript help = TestWorld.Find<HelpManagerScript>("Managers/HelpManager");
+		Assert.False(help.HelPopUp[0].activeSelf);
+		help.OnShow(4);
+		Assert.True(help.HelPopUp[0].activeSelf && help.HelPopUp[1].activeSelf);
+		Assert.Equal("Time-Warp", help.UI_Title[1].text);
+		Assert.StartsWith("A time-warp pays", help.UI_Message[1].text);
+		help.OnCloseAllHelp();
+		Assert.False(help.HelPopUp[0].activeSelf || help.HelPopUp[1].activeSelf);
+	}
+
+	[Fact]
+	public void AClosedTutorialStepReachesTheAnalytics()
+	{
+		TestWorld.Load();
+		var log = new StringWriter();
+		Host.Log = log;
+		Tutorial.OnTutorialShowEvent(3);
+		Tutorial.OnCloseTutorialUsingChar(3);
+		Assert.Contains("[analytics] OnDone - OpenMenu", log.ToString());
 	}
 }

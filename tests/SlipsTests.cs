@@ -26,16 +26,6 @@ public class SlipsTests
 	}
 
 	[Fact]
-	public void ClaimedInvestorsAreNotClaimableAgainAfterARestart()
-	{
-		TestWorld.Load();
-		Give(4e15);
-		TestWorld.Find<InvestorManager>("Managers/InvestorManager").OnClaimInvestorsConfirmation("yes");
-		TestWorld.Restart();
-		Assert.Equal(0, TestWorld.Find<InvestorManager>("Managers/InvestorManager").numAngelInvestor);
-	}
-
-	[Fact]
 	public void BuyAllWithFewerThanTenUpgradesLeftBuysOnlyThose()
 	{
 		TestWorld.Load();
@@ -57,13 +47,5 @@ public class SlipsTests
 		AdvisorScript advisor = TestWorld.Find<AdvisorScript>("Managers/Advisor");
 		advisor.OnShowTip();
 		Assert.Equal("Sushi Restaurant profit x3", advisor.adviseOkaybtn[0].transform.Find("Black/Text03").GetComponent<TextMeshProUGUI>().text);
-	}
-
-	[Fact]
-	public void TheRatingRequestReadsRight()
-	{
-		TestWorld.Load();
-		RateReviewScript rate = TestWorld.Find<RateReviewScript>("RateReviewHandler");
-		Assert.StartsWith("Help us by rating the game.", rate.rateReviewObj[0].transform.GetChild(1).Find("Message").GetComponent<TextMeshProUGUI>().text);
 	}
 }

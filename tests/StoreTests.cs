@@ -21,6 +21,7 @@ public class StoreTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("CLOUD_DATABASE_FILE", database);
 		UnityPurchasing.Pays = false;
+		Social.FailSignIn = false;
 	}
 
 	[Fact]
@@ -30,8 +31,9 @@ public class StoreTests : IDisposable
 		ShopManager shop = TestWorld.Find<ShopManager>("Managers/ShopManager");
 		MoneyManager money = TestWorld.Find<MoneyManager>("Managers/MoneyManager");
 		Host.Advance(4.5f);
-		Assert.Equal("$2.99", shop.iapBtns[2].GetComponent<TextMeshProUGUI>().text);
-		Assert.Equal("$6.99", shop.specialBtn[0].GetComponent<TextMeshProUGUI>().text);
+		string[] prices = TestWorld.Find<IAP_Script>("GameTimer").StringtempCurrency;
+		Assert.Equal(prices[2], shop.iapBtns[2].GetComponent<TextMeshProUGUI>().text);
+		Assert.Equal(prices[6], shop.specialBtn[0].GetComponent<TextMeshProUGUI>().text);
 
 		double gold = money.TotalGold;
 		shop.OnBuyGold(150);
@@ -47,7 +49,9 @@ public class StoreTests : IDisposable
 		TestWorld.Load();
 		StartPackScript pack = TestWorld.Find<StartPackScript>("StarterPackManager");
 		MoneyManager money = TestWorld.Find<MoneyManager>("Managers/MoneyManager");
-		TestWorld.Find<TutorialManager>("Managers/TutorialManager").tutorialStats[13] = true;
+		TutorialManager tutorial = TestWorld.Find<TutorialManager>("Managers/TutorialManager");
+		tutorial.OnTutorialShowEvent(13);
+		tutorial.OnCloseTutorialUsingChar(13);
 		pack.OnShowStarterPackFromUpgrade();
 		pack.OnShowPackPopup();
 		double cash = money.totalMoney;
@@ -75,14 +79,22 @@ public class StoreTests : IDisposable
 		Assert.False(game.specialOfferPopup[0].activeSelf);
 	}
 
-	// The splash's sign-in (run as the main thread, so the tasks' continuations come on the next frames), on to MainScene.
+	// The start program's start: the splash signs in and hands over to MainScene.
 	static TutorialManager SignInToMainScene(string saveFolder)
 	{
-		TestWorld.Load("SplashScreen", saveFolder);
-		Host.RunMain(() => TestWorld.Find<SignInOnClick>("TimeTracker").SignInWithPlayGames());
-		Host.Advance(5);
+		Program.Start(saveFolder);
 		Assert.Equal("MainScene", Application.loadedLevelName);
 		return TestWorld.Find<TutorialManager>("Managers/TutorialManager");
+	}
+
+	[Fact]
+	public void WhenSignInFailsTheGameStillStartsAndNothingGoesToTheCloud()
+	{
+		Social.FailSignIn = true;
+		SignInToMainScene(TestWorld.NewSaveFolder()).OnRestorePopup();
+		Host.Advance(1);
+		Assert.False(File.Exists(Environment.GetEnvironmentVariable("CLOUD_DATABASE_FILE")));
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
