@@ -61,7 +61,6 @@ public static class Program
 	/// <summary>Runs one typed line and returns the texts that changed, or null once the game has quit.</summary>
 	public static string Command(string line)
 	{
-		Button pressed = Buttons().Where(b => b.Key == line.Trim()).Select(b => b.Value).FirstOrDefault();
 		string[] w = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return "";
 		try
@@ -72,14 +71,14 @@ public static class Program
 			else if (w[0] == "back") { Host.Pause(false); Host.Frame(); }
 			else if (w[0] == "turn")
 			{
-				List<GameObject> before = Host.Objects.Where(o => o.activeSelf).ToList();
+				HashSet<GameObject> before = new HashSet<GameObject>(Host.Objects.Where(o => o.activeSelf));
 				Host.Orientation = Host.Orientation == DeviceOrientation.Portrait ? DeviceOrientation.LandscapeLeft : DeviceOrientation.Portrait;
 				(Host.ScreenWidth, Host.ScreenHeight) = (Host.ScreenHeight, Host.ScreenWidth);
 				Host.Frame();
 				// The layout the game swapped: what it showed and hid.
 				return string.Concat(Host.Objects.Where(o => o.activeSelf != before.Contains(o)).Select(o => PathOf(o.transform) + (o.activeSelf ? ": shown\n" : ": hidden\n"))) + Changes();
 			}
-			else if (pressed != null) { Host.RunMain(() => pressed.onClick.Invoke()); Host.Frame(); }
+			else if (Buttons().Where(b => b.Key == line.Trim()).Select(b => b.Value).FirstOrDefault() is Button pressed) { Host.RunMain(() => pressed.onClick.Invoke()); Host.Frame(); }
 			// Frames of a tenth of a second; a long wait takes at most 600 frames.
 			else if (w[0] == "wait" && w.Length > 1) { float s = float.Parse(w[1], CultureInfo.InvariantCulture); Host.Advance(s, Math.Max(0.1f, s / 600)); }
 			else { Tap(w); Host.Frame(); }
