@@ -107,6 +107,14 @@ public class AdvisorScript : MonoBehaviour
     private void OnDisable()
     {
         MessageDispatcher.RemoveListener("OnShowAdvisor", OnShowAdvisor, true);
+        if (ActiveMultiplerAdvise)
+        {
+            for (int a = 0; a < adviseOkaybtn.Length; a++)
+            {
+                adviseOkaybtn[a].transform.Find("HireBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+                adviseOkaybtn_Port[a].transform.Find("HireBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+            }
+        }
     }
 
     private void OnShowAdvisor(IMessage rMessage)

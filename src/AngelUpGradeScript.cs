@@ -42,6 +42,7 @@ public class AngelUpGradeScript : MonoBehaviour
 
 	// Check to start
 	private bool OnStarChecking;
+	private Coroutine CheckBuyRoutine;
 	/// <summary>
 	/// Indices of the unbought upgrades currently shown, at most ten, in the same order as
 	/// AngelUpgradeObject.
@@ -109,6 +110,7 @@ public class AngelUpGradeScript : MonoBehaviour
 			angelSpenTpopUp[i].SetActive(false);
 		}
 		// Start Setup
+		GenMultipliers = new float[10];
 		OnStartSetup();
 		// Sends the message this component listens for, which shows the first ten unbought
 		// upgrades and starts the affordability loop.
@@ -117,6 +119,11 @@ public class AngelUpGradeScript : MonoBehaviour
 	void OnDisable()
 	{
 		OnStarChecking = false;
+		for (int i = 0; i < AngelUpgradeObject.Length; i++)
+		{
+			AngelUpgradeObject[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+			AngelUpgradeObjectPort[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+		}
 		MessageDispatcher.RemoveListener("OnRestUpgradesAngel", OnRestUpgrades, true);
 		MessageDispatcher.RemoveListener("OnResetAllDataAngle", OnResetAllDataAngle, true);
 	}
@@ -179,7 +186,11 @@ public class AngelUpGradeScript : MonoBehaviour
 		Array.Resize(ref ArrayTocheck, tempAvailInt);
 		// Available to be check A
 		OnStarChecking = true;
-		StartCoroutine(OnCheckBuy());
+		if (CheckBuyRoutine != null)
+		{
+			StopCoroutine(CheckBuyRoutine);
+		}
+		CheckBuyRoutine = StartCoroutine(OnCheckBuy());
 	}
 
 	/// <summary>
@@ -373,7 +384,10 @@ public class AngelUpGradeScript : MonoBehaviour
 		ES2.Save(StatusList, "AngelUpgradeList_" + MoneyManagerObj.worldName);
 		numUpgrade++;
 		numStartCount++;
-		MessageDispatcher.SendMessage(this, "OnRestUpgradesAngel", 0, 0);
+		if (!OnQuickUpgrade)
+		{
+			MessageDispatcher.SendMessage(this, "OnRestUpgradesAngel", 0, 0);
+		}
 		ES2.Save(numUpgrade, "TotalAngelUnlock_" + MoneyManagerObj.worldName);
 		// Cost is taken off through a message; this method saves no currency total itself.
 		MessageDispatcher.SendMessage(this, "OnDicrementAngel", upgradeCost[numbtn], 0);
@@ -382,16 +396,16 @@ public class AngelUpGradeScript : MonoBehaviour
 		{
 
 			OnStarChecking = false;
-			StopCoroutine(OnCheckBuy());
+			StopCoroutine(CheckBuyRoutine);
 			// PopAlert for success
 			MessageDispatcher.SendMessage(this, "PopButton", 1, 0);
 			MessageDispatcher.SendMessage(this, "OnRestUpgradesAngel", 0, 0);
 		}
 		else
 		{
-			// Quick mode ends only after the upgrade at the last affordable position is bought,
-			// which resets the button and refreshes the list once.
-			if (ArrayTocheck[tempNumToQuickBuy - 1] == numbtn)
+			// Quick mode ends only after the last upgrade of QuickBuyList is bought, which resets
+			// the button and refreshes the list once.
+			if (QuickBuyList[QuickBuyList.Count - 1] == numbtn)
 			{
 				double[] arrData = new double[] { 0, 0 };
 				MessageDispatcher.SendMessage(this, "OnChangeStatusBuy_Angle", arrData, 0);
@@ -519,7 +533,7 @@ public class AngelUpGradeScript : MonoBehaviour
 			// skips its own refresh.
 			OnQuickUpgrade = true;
 			OnStarChecking = false;
-			StopCoroutine(OnCheckBuy());
+			StopCoroutine(CheckBuyRoutine);
 			for (int i = 0; i < QuickBuyList.Count; i++)
 			{
 				Debug.Log(i);

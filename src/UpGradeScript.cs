@@ -52,6 +52,9 @@ public class UpGradeScript : MonoBehaviour {
 
 	private int[] ArrayTocheck;
 	private int tempNumToQuickBuy;
+	// The upgrades the check loop counted for buy-all, in the order they are bought.
+	private int[] ArrayToQuickBuy = new int[10];
+	private Coroutine CheckBuyRoutine;
 
 	//For EZ buy quick upgrade 
 	private int EzNumGetNumber;
@@ -94,6 +97,8 @@ public class UpGradeScript : MonoBehaviour {
 			ES2.Save(StatusList, "UpgradeList_" + MoneyManagerObj.worldName);
 		}
 
+		// Multipliers are rebuilt from zero by OnStartSetup from the loaded StatusList.
+		GenMultipliers = new float[10];
 		// OnStartSetup must run before the refresh below, because the refresh reads StatusList and
 		// relies on the listeners that OnStartSetup adds.
 		OnStartSetup ();
@@ -103,6 +108,10 @@ public class UpGradeScript : MonoBehaviour {
 
 	void OnDisable() {
 		OnStarChecking = false;
+		for (int i = 0; i < CashUpgradeObject.Length; i++) {
+			CashUpgradeObject[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+			CashUpgradeObjectPort[i].transform.Find("BuyBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+		}
 		MessageDispatcher.RemoveListener ("OnRestUpgradesCash", OnRestUpgrades, true);
  		MessageDispatcher.RemoveListener ("OnResetAllData", OnResetAllData, true);
 	}
@@ -233,7 +242,10 @@ public class UpGradeScript : MonoBehaviour {
 		}	
 		System.Array.Resize(ref ArrayTocheck, tempIntTofill);
 		OnStarChecking = true;
-		StartCoroutine (OnCheckBuy ());
+		if (CheckBuyRoutine != null) {
+			StopCoroutine (CheckBuyRoutine);
+		}
+		CheckBuyRoutine = StartCoroutine (OnCheckBuy ());
 	}
 
 	/// <summary>
@@ -264,11 +276,14 @@ public class UpGradeScript : MonoBehaviour {
 					if (MoneyManagerObj.totalMoney - (tempSpentMoney + upgradeCost [tempIntNumberCheck]) >= 0) {
 						//for quick buy
 						tempSpentMoney += upgradeCost [tempIntNumberCheck];
+						ArrayToQuickBuy [tempNumToQuickBuy] = tempIntNumberCheck;
 						tempNumToQuickBuy++;
 					} 
 					// un hide button
 					tempCheckForNotifyMenu = true;
-					OnEzUpgradeTool = true;
+					if (EzNumGetNumber == tempIntNumberCheck) {
+						OnEzUpgradeTool = true;
+					}
 					MessageDispatcher.SendMessage (this, "OnShowTutorial", 12, 0); 					
 					// Notifies only when the button changes from not ready to ready, not on every
 					// tick.
@@ -357,7 +372,7 @@ public class UpGradeScript : MonoBehaviour {
 			if (OnQuickUpgrade == false) {
 				MessageDispatcher.SendMessage (this, "PopButton", 1, 0);   
 				MessageDispatcher.SendMessage (this, "OnRestUpgradesCash", 0, 0);   
-			}else if(ArrayTocheck[tempNumToQuickBuy - 1] == numbtn){
+			}else if(ArrayToQuickBuy[tempNumToQuickBuy - 1] == numbtn){
 				OnQuickUpgrade = false;
 				double[] tempDoubleArray = new double[2];
 				MessageDispatcher.SendMessage (this, "OnChangeStatusBuy", tempDoubleArray, 0); 
@@ -404,12 +419,12 @@ public class UpGradeScript : MonoBehaviour {
 		if (OnQuickUpgrade == false) {	
 			MessageDispatcher.SendMessage (this, "OnChangeStatusBuying", 0, 0);   
 			MessageDispatcher.SendMessage (this, "OnTapGA_Report", "AllOnBuy_Cash", 0);   
-			// Stops the check loop so that ArrayTocheck and tempNumToQuickBuy stay fixed while the
-			// loop below spends them.
+			// Stops the check loop so that ArrayToQuickBuy and tempNumToQuickBuy stay fixed while
+			// the loop below spends them.
 			OnStarChecking = false;       
 			OnQuickUpgrade = true;
 			for (int i = 0; i < tempNumToQuickBuy; i++) {
-				OnUpProfit (ArrayTocheck [i]);
+				OnUpProfit (ArrayToQuickBuy [i]);
 			}			
 		}
 	}

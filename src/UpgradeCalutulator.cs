@@ -21,7 +21,8 @@ public class UpgradeCalutulator : MonoBehaviour
     double temptotalMoneyHolder, upgradeAmountHolder, percentUpgradeHolder;
     int tempMultiplier;
     /// <summary>
-    /// The holders keep the inspector values so each frame starts fresh instead of compounding.
+    /// The holders keep the inspector values, moved on only by OnReduce, so each frame starts fresh
+    /// instead of compounding.
     /// </summary>
     void Start()
     {
@@ -43,7 +44,7 @@ public class UpgradeCalutulator : MonoBehaviour
             if (multiplier == 1)//x1
             {
                 print("multiplier for x1 ");
-                upgradeAmount *= percentUpgrade;
+                upgradeAmount += upgradeAmount * percentUpgrade;
                 tempMultiplier = 1;
                
             }
@@ -53,13 +54,15 @@ public class UpgradeCalutulator : MonoBehaviour
                 // Cost of the first extra level, for example 100 + 100 * 0.1 = 110.
                 double tempval  = upgradeAmountHolder + (upgradeAmountHolder * percentUpgrade);
                 double multipval = 1;
-                // Counts how many successive levels the total can afford, each costing
-                // percentUpgrade more than the last; with 300 at 10%: 110, 121 affordable, so
-                // tempMultiplier is 2.
+                double tempSpent = 0;
+                // Counts how many successive levels the total can afford together, each costing
+                // percentUpgrade more than the last; with 300 at 10%: 110 + 121 = 231 affordable,
+                // so tempMultiplier is 2.
                 do
                 {
-                    if (temptotalMoney >= tempval)
+                    if (temptotalMoney >= tempSpent + tempval)
                     {
+                        tempSpent += tempval;
                         multipval = percentUpgrade;
                         double tempDes = tempval * multipval;
                         print("New 1 " + tempDes);
@@ -81,17 +84,17 @@ public class UpgradeCalutulator : MonoBehaviour
                 }
                 else//enough money for multiplier
                 {
-                    // x10 and x100 use the fixed count plus one, ignoring what can be afforded.
+                    // x10 and x100 use their fixed count, ignoring what can be afforded.
                     if (multiplier == 10 || multiplier == 100)
                     {
-                        tempMultiplier = multiplier + 1;
+                        tempMultiplier = multiplier;
                     }
 
                     upgradeAmount += upgradeAmount * percentUpgrade;
                     multipval = 1;
-                    double tempx = 0;
-                    // Starts at 1 because the line above already applied the first level's
-                    // increase.
+                    double tempx = upgradeAmount;
+                    // Starts at 1 because tempx already holds the first level's cost from the
+                    // line above; the cost shown is the sum of all tempMultiplier levels.
                     for (int i = 1; i < tempMultiplier; i++)
                     {
                         multipval = percentUpgrade;
@@ -99,6 +102,7 @@ public class UpgradeCalutulator : MonoBehaviour
                         upgradeAmount += tempDes;
                         tempx += upgradeAmount;
                     }
+                    upgradeAmount = tempx;
                 }
 
             }
@@ -119,12 +123,12 @@ public class UpgradeCalutulator : MonoBehaviour
     }
 
     /// <summary>
-    /// Deducts the displayed cost and scales the stored cost, but Update overwrites both from the
-    /// holders on its next pass while OnStart is set.
+    /// Deducts the displayed cost from the held total and moves the held cost past the levels
+    /// bought, so Update starts from both on its next pass.
     /// </summary>
     public void OnReduce()
     {
-        temptotalMoney -= upgradeAmount;
-        upgradeAmount *= percentUpgrade;
+        temptotalMoneyHolder -= upgradeAmount;
+        upgradeAmountHolder *= System.Math.Pow(1 + percentUpgrade, tempMultiplier);
     }
 }

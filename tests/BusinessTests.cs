@@ -46,6 +46,28 @@ public class BusinessTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// The upgrade calculator with 300 to spend on levels from 100 at 10% more each: 110, 121, 133.10, ...
+	[Fact]
+	public void TheUpgradeCalculatorPricesX1X10AndMaxAndKeepsAPurchase()
+	{
+		Host.Reset();
+		Host.Log = System.IO.TextWriter.Null;
+		Host.SaveFolder = NewSaveFolder();
+		Scenes.Register();
+		Host.LoadScene("MainScene");
+		// Set as in the inspector, before its Start on the first frame.
+		UpgradeCalutulator calc = TestWorld.Find<UpgradeCalutulator>("Upgrades/Calculator");
+		calc.temptotalMoney = 300; calc.upgradeAmount = 100; calc.percentUpgrade = 0.1; calc.OnStart = true;
+		System.Func<int, string> show = m => { calc.multiplier = m; Host.Frame(); return calc.upText.text + (calc.upBtn.interactable ? " ready" : ""); };
+		Assert.Equal("$1753.12", show(10));
+		Assert.Equal("$231.00 ready", show(0));
+		Assert.Equal("$110.00 ready", show(1));
+		calc.OnReduce();
+		Assert.Equal("$121.00 ready", show(1));
+		calc.OnReduce();
+		Assert.Equal("$133.10", show(1));
+	}
+
 	[Fact]
 	public void ATappedBusinessPaysOneCycleAndAManagedOneKeepsPaying()
 	{

@@ -109,6 +109,19 @@ public class GoldTests
 	}
 
 	[Fact]
+	public void AnAdvisorRowTappedAfterTheAdvisorIsSwitchedOffAndOnChargesOnce()
+	{
+		Load(30);
+		AdvisorScript advisor = TestWorld.Find<AdvisorScript>("Managers/Advisor");
+		advisor.enabled = false;
+		advisor.enabled = true;
+		advisor.OnShowTip();
+		// Row 3: the offline multiplier x5 for 10 gold.
+		advisor.adviseOkaybtn[3].transform.Find("HireBtn").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(20, money.TotalGold);
+	}
+
+	[Fact]
 	public void EveryBusinessPassingAThresholdUnlocksAGoldAchievementOnceAndPaysIt()
 	{
 		Load(0);

@@ -116,6 +116,30 @@ public class InvestorTests
 		Assert.Equal(3 * earnings, Gen("Delivery").earningsPerCycle, 6);
 	}
 
+	[Fact]
+	public void AnInvestorUpgradeBoughtLeavesOneCheckRunningAndItsBonusCountedOnce()
+	{
+		TestWorld.Load();
+		Give(1e20);
+		Claim();
+		AngelUpGradeScript upgrades = TestWorld.Find<AngelUpGradeScript>("Upgrades/AngelUpgradeManager");
+		// Each check pass tells the buy-all button its state: as many passes after a purchase as before.
+		int checks = 0;
+		MessageDispatcher.AddListener("OnChangeStatusBuy_Angle", m => checks++, true);
+		Host.Advance(6);
+		int before = checks;
+		// Upgrade 9: Delivery x3.
+		upgrades.OnUpProfit(9);
+		upgrades.OnAcceptSpendProgrammer();
+		checks = 0;
+		Host.Advance(6);
+		Assert.InRange(checks, before - 1, before + 1);
+
+		upgrades.enabled = false;
+		upgrades.enabled = true;
+		Assert.Equal(3, upgrades.GenMultipliers[1]);
+	}
+
 	// A managed business runs and tutorial 3 is done: the rating request comes after its wait.
 	static RateReviewScript AskToRate()
 	{

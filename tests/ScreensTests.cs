@@ -69,6 +69,21 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
+	public void CashUpgradesSwitchedOffAndOnKeepTheirMultipliersAndATapBuysOnce()
+	{
+		TestWorld.Load();
+		Give(2e6);
+		System.Func<int, UnityEngine.UI.Button> buy = i => Upgrades.CashUpgradeObject[i].transform.Find("BuyBtn").GetComponent<UnityEngine.UI.Button>();
+		buy(0).onClick.Invoke();
+		Upgrades.enabled = false;
+		Upgrades.enabled = true;
+		// The Restaurant's x3 counted once, and upgrade 1 charged once.
+		Assert.Equal(3, Upgrades.GenMultipliers[0]);
+		buy(1).onClick.Invoke();
+		Assert.Equal(2e6 - 2.5e5 - 5e5, Money.totalMoney);
+	}
+
+	[Fact]
 	public void UnlockedQuickAndEzBuyStayAndBuyTheFirstUpgradeWhenAffordable()
 	{
 		TestWorld.Load();
