@@ -177,6 +177,7 @@ public class AdController : MonoBehaviour
         rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
         rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
+        AdsManager.OnVideoRewardedClosed -= OnVideoInterstitialClosed;
     }
 
 
@@ -464,6 +465,11 @@ public class AdController : MonoBehaviour
                 MessageDispatcher.SendMessage(this, "VerySimpleAdsRewardShow", 1, 0f);
 
             }
+        }
+        else
+        {
+            // Nothing is shown, so no close will clear the lock that OnPickAdToShow set.
+            playingAds = false;
         }
 
         // The name is cleared even when nothing was shown, so an old availability result is never

@@ -3,12 +3,13 @@ using UnityEngine;
 public class FpQualitySettings : MonoBehaviour {
 	
 	/// <summary>
-	/// A field initializer calls the Unity API during construction, which Unity may reject. Only
+	/// Read from the Unity API in Awake, not during construction, which Unity rejects. Only
 	/// levels 0 and 5 change shadows.
 	/// </summary>
-	public int qualityLevel = QualitySettings.GetQualityLevel();
+	public int qualityLevel;
 	
 	void Awake () {
+		qualityLevel = QualitySettings.GetQualityLevel();
 		// vSyncCount must be 0, or targetFrameRate is ignored.
 		Application.targetFrameRate = 30;
 		QualitySettings.vSyncCount = 0;

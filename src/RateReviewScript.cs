@@ -24,10 +24,12 @@ public class RateReviewScript : MonoBehaviour {
 	{
 		timeShowupTemp = timeShowup;
 
-		// Listeners are added on every enable, so repeated enables stack duplicate handlers.
+		// Listeners are added on every enable, after the earlier ones are removed, so repeated
+		// enables do not stack duplicate handlers.
 		for (int b =0; b<rateReviewObjReward.Length; b++) {
 			rateReviewObjReward[b].SetActive(false);
 			rateReviewObjReward[b].transform.GetChild(1).Find("Message"). GetComponent<TextMeshProUGUI>().text = "";
+			rateReviewObjReward[b].transform.GetChild(1).Find("YesBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			rateReviewObjReward[b].transform.GetChild(1).Find("YesBtn").GetComponent<Button>().onClick.AddListener(() => {OnCloseReward();});
 
 		}
@@ -38,6 +40,8 @@ public class RateReviewScript : MonoBehaviour {
 			int numYes =0;
 			int numNo =1;
 			// The captured locals make Yes pass 0 and No pass 1.
+			rateReviewObj[a].transform.GetChild(1).Find("YesBtn").GetComponent<Button>().onClick.RemoveAllListeners();
+			rateReviewObj[a].transform.GetChild(1).Find("NoBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 			rateReviewObj[a].transform.GetChild(1).Find("YesBtn").GetComponent<Button>().onClick.AddListener(() => {OnUpdateMessage(numYes);});
 			rateReviewObj[a].transform.GetChild(1).Find("NoBtn").GetComponent<Button>().onClick.AddListener(() => {OnUpdateMessage(numNo);});
 		
@@ -219,7 +223,7 @@ public class RateReviewScript : MonoBehaviour {
 			// once.
 			DateTime oldDate = DateTime.FromBinary (temp);
 			TimeSpan difference = currentDate.Subtract (oldDate);
-			var secondDiff = Convert.ToInt32 (difference.TotalSeconds);
+			var secondDiff = Convert.ToInt64 (difference.TotalSeconds);
 			
 			float checkSeconds = ES2.Load<float> ("RateReviewSetTime");
 			float timeleft = 0;

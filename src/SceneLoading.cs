@@ -17,6 +17,7 @@ public class SceneLoading : MonoBehaviour
     void OnEnable()
     {
         OnDone = false;
+        StartCoroutine(OnRemoveSplashScreen());
         MessageDispatcher.AddListener("OnStartChangeScene", OnExitScene, true);
     }
 
@@ -33,7 +34,6 @@ public class SceneLoading : MonoBehaviour
     {
         OnDone = false;
         OnShowScreen();
-        StartCoroutine(OnRemoveSplashScreen());
     }
     /// <summary>
     /// Flat or unknown orientations fall through to comparing screen width and height, so a layout

@@ -358,7 +358,7 @@ public class SpinHandler : MonoBehaviour
                 // handler, which must be listening.
                 MessageDispatcher.SendMessage(this, "OnIncrementGold", giveRewards[num], 0);
 
-                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:10 Gold", 0);
+                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:"+giveRewards[num]+" Gold", 0);
             }
             else if (Rewards[num] == "TimeWarp")
             {
@@ -366,7 +366,7 @@ public class SpinHandler : MonoBehaviour
                 tempString = giveRewards[num].ToString() + " Hours Time-Warp";
                 MessageDispatcher.SendMessage(this, "OnDealsTimeWarpInHour", (int)giveRewards[num], 0);
 
-                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:2 Hours Time-Warp", 0);
+                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:"+giveRewards[num]+" Hours Time-Warp", 0);
             }
 
             for (int a = 0; a < SpinWheelPanel.Length; a++)

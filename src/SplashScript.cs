@@ -68,9 +68,9 @@ public class SplashScript : MonoBehaviour {
 				return;
 			}
 		}
-		// FaceUp and FaceDown count as portrait here. Start, by contrast, sends them to the
-		// screen-size test.
-		if (Input.deviceOrientation == DeviceOrientation.Portrait || Input.deviceOrientation == DeviceOrientation.PortraitUpsideDown || Input.deviceOrientation == DeviceOrientation.FaceUp || Input.deviceOrientation == DeviceOrientation.FaceDown)
+		// FaceUp and FaceDown go to the screen-size test below, as in Start, so a device lying flat
+		// keeps the layout its screen has.
+		if (Input.deviceOrientation == DeviceOrientation.Portrait || Input.deviceOrientation == DeviceOrientation.PortraitUpsideDown)
 		{
 			if (!portraitcheck) {
 				portraitcheck = true;

@@ -13,6 +13,10 @@ public class TapTrackScript : MonoBehaviour
     void Awake()
     {
         TapDateToTrack();
+    }
+
+    void OnEnable()
+    {
         MessageDispatcher.AddListener("OnTapGA_Report", OnReportTap, true);
     }
 

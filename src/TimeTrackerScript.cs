@@ -48,9 +48,8 @@ public class TimeTrackerScript : MonoBehaviour {
 	{
 		if (ES2.Exists("DayCheckToday")) {
 			DateTime DayCheck = Convert.ToDateTime(ES2.Load<string> ("DayCheckToday"));
-			// Days counts whole elapsed 24-hour periods, not calendar days, so 23:00 to 01:00
-			// keeps the total.
-			int DiffDays = DateTime.Now.Subtract (DayCheck).Days;
+			// Calendar days are compared, so 23:00 to 01:00 starts the new day's total.
+			int DiffDays = DateTime.Now.Date.Subtract (DayCheck.Date).Days;
 			if (DiffDays >= 1) {
 				TimeSpentInApp = 0;
 				ES2.Save (TimeSpentInApp, "TimeSpentInApp");

@@ -78,15 +78,16 @@ public class TimerSingleton : MonoBehaviour {
 		MessageDispatcher.SendMessage(this, "OnLoginGameServices", 0, 1);
 		
     }
+	private void OnDisable()
+	{
+		MessageDispatcher.RemoveListener("OnStartChangeScene", OnStartChangeScene, true);
+	}
 	private void OnStartChangeScene(IMessage rMessage) 
 	{
-		// The leave time is stored under the scene being left, before ActiveScene switches to the
-		// requested scene.
-		if(Application.loadedLevelName == "MainScene")
-		{
-			ES2.Save(DateTime.Now.ToBinary().ToString(), "sysString_"+ActiveScene);
-			ActiveScene = (string)rMessage.Data;
-		}
+		// Whichever scene is loaded, the leave time is stored under the scene being left, before
+		// ActiveScene switches to the requested scene.
+		ES2.Save(DateTime.Now.ToBinary().ToString(), "sysString_"+ActiveScene);
+		ActiveScene = (string)rMessage.Data;
 		SceneManager.LoadScene(ActiveScene);
 	}
 

@@ -148,6 +148,31 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
+	public void ChangingSceneWhileAnotherSceneIsLoadedReachesTheSceneAskedFor()
+	{
+		TestWorld.Load();
+		TestWorld.Find<AvatarOption>("Managers/Avatar").OnChangeScene("SplashScreen");
+		Host.Frame();
+		Assert.Equal("SplashScreen", Application.loadedLevelName);
+		MessageDispatcher.SendMessage("test", "OnStartChangeScene", "MainScene", 0);
+		Host.Frame();
+		Assert.Equal("MainScene", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheSplashLyingFlatKeepsTheLayoutOfItsWideScreen()
+	{
+		TestWorld.Load("SplashScreen");
+		SplashScript splash = TestWorld.Find<SplashScript>("Main Camera");
+		Host.Orientation = DeviceOrientation.FaceUp;
+		for (int i = 0; i < 3; i++)
+		{
+			Host.Frame();
+			Assert.True(splash.landScape.activeSelf && !splash.portrat.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void TapsAreCountedAcrossARestartAndStartOverAfterTwoDays()
 	{
 		TestWorld.Load();
