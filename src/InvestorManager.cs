@@ -211,13 +211,13 @@ public class InvestorManager : MonoBehaviour
 		this.lifeTimeEarnings = this.MoneyManagerObj.lifeTimeEarnings;
 		this.TotalAngelSacrifice = ES2.Load<double>("TotalAngelSacrifice_" + this.MoneyManagerObj.worldName);
 		double num = 150.0 * Math.Sqrt(this.lifeTimeEarnings / Math.Pow(10.0, 15.0)) - this.totalclaimAngle;
-		// The count only increases here, and only when it is above the floored claimed total. A
-		// smaller recalculated value leaves the old count on display.
+		// The count only increases here: num is already net of the claimed total. A smaller
+		// recalculated value leaves the old count on display.
 		if (Math.Floor(num) <= 0.0)
 		{
 			this.numAngelInvestor = 0.0;
 		}
-		else if (Math.Floor(num) > Math.Floor(this.totalclaimAngle) && Math.Floor(num) > this.numAngelInvestor)
+		else if (Math.Floor(num) > this.numAngelInvestor)
 		{
 			this.numAngelInvestor = Math.Floor(num);
 			MessageDispatcher.SendMessage(this, "OnTriggerMenuNotifyOn", 2, 0f);

@@ -107,6 +107,7 @@ public class RewardManager : MonoBehaviour
                 if (temptime < totalTime)
                 {
                     temptime = 0.0f;
+                    ES2.Save(temptime, "rewardtimeleft");
                     timeStart = false;
                     hasReward = true;
                     if ((GameObject.Find("DailyRewardManager")) == true)
@@ -117,6 +118,11 @@ public class RewardManager : MonoBehaviour
                             rewardbtnPort.SetActive(true);
                         }
                     }
+                    shoprewardLand.SetActive(true);
+                    shoprewardPort.SetActive(true);
+
+                    shoprewardLandDis.SetActive(false);
+                    shoprewardPortDis.SetActive(false);
                 }
                 else
                 {
@@ -156,14 +162,15 @@ public class RewardManager : MonoBehaviour
     {
         if (timeStart)
         {
-            // When the countdown passes zero, 0 is saved so the next load sees the reward as
-            // ready. The in-memory value is reset to rewardTime.
+            // When the countdown passes zero, 0 is saved and the loader reads it back after its
+            // wait, so the reward shows as ready, as it does on the next load.
             temptime -= Time.deltaTime;
             if (temptime < 0.0f)
             {
                 timeStart = false;
                 ES2.Save(0.0f, "rewardtimeleft");
                 temptime = rewardTime;
+                StartCoroutine(OnloadRewardTime());
             }
         }
     }

@@ -157,7 +157,7 @@ public class TimeManager : MonoBehaviour
 		ES2.Save(BoostGoldMultiplier, "BoostGoldMultiplier" + MoneyManagerObj.worldName);
 
 
-		MessageDispatcher.SendMessage(this, "OnSetAdMultiplier", BoostGoldMultiplier + permanentAdMultiplier, 0.5f);
+		MessageDispatcher.SendMessage(this, "OnSetAdMultiplier", BoostGoldMultiplier + (adMultiplierStatus ? permanentAdMultiplier : 0), 0.5f);
 
 		UpdateMultiplier();
 
@@ -289,7 +289,7 @@ public class TimeManager : MonoBehaviour
 		double _AdMult = BoostGoldMultiplier + permanentAdMultiplier;
 
 		if (!adMultiplierStatus)
-			_AdMult = BoostGoldMultiplier + 0;
+			_AdMult = BoostGoldMultiplier + permanentAdMultiplier;
 
 		if (BoostGoldMultiplier == 0 && !adMultiplierStatus)
         {
@@ -411,8 +411,8 @@ public class TimeManager : MonoBehaviour
 			{
 
 				// Elapsed time is measured from the global "sysString" stamp. If that key is
-				// missing, adTimerHolder keeps its value from memory, yet the boost is still
-				// marked active below.
+				// missing, adTimerHolder keeps its value from memory, and the boost is marked
+				// active below only while that value is above zero.
 				if (ES2.Exists("sysString"))
 				{
 					currentDate = System.DateTime.Now;
@@ -453,8 +453,8 @@ public class TimeManager : MonoBehaviour
 						MessageDispatcher.SendMessage(this, "OnSetAdMultiplier", BoostGoldMultiplier + permanentAdMultiplier, 0.5f);
 					}
 				}
-				// This runs whether or not the branch above found the time had run out.
-				adMultiplierStatus = true;
+				// The boost stays active only while time is left.
+				adMultiplierStatus = adTimerHolder > 0;
 
 
 			}

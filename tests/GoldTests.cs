@@ -165,6 +165,25 @@ public class GoldTests
 		Assert.True(restaurant.earningsPerCycle > 1);
 	}
 
+	// The shop's x2 counts alone while no ad boost runs, and with the ad's own x2 for the ad's four hours.
+	[Fact]
+	public void TheShopsAdBoostAddsTheAdsX2OnlyWhileAnAdBoostRuns()
+	{
+		Load(10);
+		GeneratorScript restaurant = TestWorld.Find<GeneratorScript>("Generators/LandScape/Restaurant");
+		shop.OnBoostGold(10);
+		shop.OnConfirmBuyWarp(0);
+		Host.Advance(0.6f);
+		Assert.Equal(2, restaurant.earningsPerCycle);
+		AdController ads = TestWorld.Find<AdController>("GameTimer");
+		ads.adNameUsed = "admultiplier";
+		ads.OnSHowingADS();
+		Host.Advance(2);
+		Assert.Equal(4, restaurant.earningsPerCycle);
+		Host.Advance(14400, 600);
+		Assert.Equal(2, restaurant.earningsPerCycle);
+	}
+
 	[Fact]
 	public void ATimeWarpPaysTheManagedBusinessesIncomeForItsDays()
 	{

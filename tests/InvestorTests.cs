@@ -67,6 +67,17 @@ public class InvestorTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// After 300 claimed, 6.25e15 earned in all makes 375: the 75 new ones are offered.
+	[Fact]
+	public void InvestorsEarnedAfterAClaimAreOfferedThoughFewerThanThoseClaimed()
+	{
+		TestWorld.Load();
+		Give(4e15);
+		Claim();
+		Give(2.25e15);
+		Assert.Equal("75", Investors.TotalAngelToClaimText.text);
+	}
+
 	[Fact]
 	public void AGoldClaimCosts20GoldAndKeepsTheProgress()
 	{

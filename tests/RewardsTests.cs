@@ -79,4 +79,30 @@ public class RewardsTests
 		AwayHours(1.01);
 		Assert.True(Reward.rewardbtn.activeSelf);
 	}
+
+	// Ready when its four hours have run in play, or while paused: then in the shop too, and still on the next start.
+	[Fact]
+	public void TheFreeRewardIsReadyWhenItsTimeRunsOutInPlayOrAway()
+	{
+		TestWorld.Load();
+		Host.Advance(2);
+		TestWorld.Restart();
+		Host.Advance(1.6f);
+		Reward.OnStartRewardTime();
+		Reward.OncloseRewardPopup();
+		Host.Advance(4 * 3600 + 120, 60);
+		Assert.True(Reward.hasReward);
+		Assert.True(Reward.rewardbtn.activeSelf);
+		Assert.True(Reward.shoprewardLand.activeSelf);
+
+		Reward.OncloseRewardPopup();
+		Host.Pause(true);
+		ES2.Save(DateTime.Now.AddHours(-5).ToBinary().ToString(), "sysString");
+		Host.Pause(false);
+		Host.Advance(1.6f);
+		Assert.True(Reward.shoprewardLand.activeSelf);
+		AwayHours(0);
+		Assert.True(Reward.hasReward);
+		Assert.True(Reward.rewardbtn.activeSelf);
+	}
 }
