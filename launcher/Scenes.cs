@@ -227,7 +227,7 @@ public static class Scenes
 		});
 		Add<BonusController>("Managers/BonusController", s =>
 		{
-			s.generators = gens.Take(5).ToArray(); s.randomCoin = new double[] { 100, 500, 1000, 5000 }; s.timeCoin = new float[] { 60, 120, 180 }; s.delayTimeCoin = new float[] { 5, 10 }; s.timeMoveCoin = 8;
+			s.generators = gens; s.randomCoin = new double[] { 100, 500, 1000, 5000 }; s.timeCoin = new float[] { 60, 120, 180 }; s.delayTimeCoin = new float[] { 5, 10 }; s.timeMoveCoin = 8;
 			s.tmproPrefab = Host.Placeholder("BonusText", Obj("Prefabs").transform);
 			s.tmproPrefab.AddComponent<TmproAnimBonus>().timeMove = 1;
 			s.coinPrefab = Host.Placeholder("BonusCoin", Obj("Prefabs").transform);

@@ -22,6 +22,7 @@ public class ArrowLocation : MonoBehaviour
 
     private void OnDisable()
     {
-        gameObject.transform.DOScale(0.8f, 0.5f).SetLoops(999, LoopType.Yoyo).SetEase(Ease.InOutSine);
+        // Kills the pulse, so the next enable starts the only one.
+        gameObject.transform.DOKill();
     }
 }

@@ -57,8 +57,8 @@ public class BonusController : MonoBehaviour {
         {
             yield return new WaitForSeconds(0.5f);
             var status5 = 0;
-            // Counting stops at the first generator below level 25 and must come to exactly five,
-            // so it is given the five it watches; with fewer the bonus never starts.
+            // Counting stops at the first generator below level 25 and must come to at least
+            // five; with fewer the bonus never starts.
             for (int i = 0; i < generators.Length; i++)
             {
                 if (generators[i].levelItem >= 25)
@@ -68,7 +68,7 @@ public class BonusController : MonoBehaviour {
                 }
                 break;
             }
-            if (status5 == 5)
+            if (status5 >= 5)
             {
                 // Clearing the flag ends this loop so the rolling cycle is started only once.
                 checkIfcanServe = false;
@@ -96,9 +96,9 @@ public class BonusController : MonoBehaviour {
         MessageDispatcher.SendMessage(this, "PopButton", 5, 0);
         BottomBunos[0].SetActive(true);
         BottomBunos[1].SetActive(true);
-        // Both tweens call OnDoneRollingCoin, so OnSelectTime is started twice per roll when both
-        // complete.
-        coinObj[0].transform.DOLocalMoveX(coinRef[0].transform.localPosition.x, timeMoveCoin).OnComplete(()=>OnDoneRollingCoin());
+        // Both tweens take timeMoveCoin, so only the second calls OnDoneRollingCoin and
+        // OnSelectTime is started once per roll.
+        coinObj[0].transform.DOLocalMoveX(coinRef[0].transform.localPosition.x, timeMoveCoin);
         coinObj[1].transform.DOLocalMoveX(coinRef[1].transform.localPosition.x, timeMoveCoin).OnComplete(()=>OnDoneRollingCoin());
     }
     private void OnDoneRollingCoin()

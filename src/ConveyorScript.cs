@@ -62,6 +62,9 @@ public class ConveyorScript : MonoBehaviour
 
     private void Start()
     {
+        // Takes the inspector values once as the reset values used after each countdown.
+        tempGiftLeft = TimeGiftLeft;
+        timeShowupTemp = timeShowup;
         for(int i =0; i<OfferPopup.Length; i++)
         {
             // Child 5 declines the offer. It removes the boxes and restarts the timers that
@@ -98,9 +101,6 @@ public class ConveyorScript : MonoBehaviour
     }
     void OnEnable()
     {
-        // Takes the values at enable time as the reset values used after each countdown.
-        tempGiftLeft = TimeGiftLeft;
-        timeShowupTemp = timeShowup;
         // Added here and removed in OnDisable, so ad results only reach this object while it is
         // enabled.
         MessageDispatcher.AddListener ("OnDoneWatchSpecialUfoOffer", OnDoneWatchSpecialUfoOffer, true);
@@ -113,6 +113,7 @@ public class ConveyorScript : MonoBehaviour
     }
     void WatchSpecialUfoOffer_Fail (IMessage rMessage)
     {
+        this.StartCoroutine(DestroyGiftBox());
         StartMoving = true;
     }
     void OnDoneWatchSpecialUfoOffer(IMessage rMessage)

@@ -34,9 +34,10 @@ public class GroundScript : MonoBehaviour
             }
         }
 
-        // numRail holds the lowest tile, the one a recycled tile is placed under. It starts at the
-        // last landscape tile.
+        // numRail and numRailPort hold the lowest tile of each layout, the one a recycled tile is
+        // placed under. They start at the last tile.
         numRail = groundObjLandscape.Length - 1;
+        numRailPort = groundObjPort.Length - 1;
         landscapecheck = true;
         portraitcheck = false;
 
@@ -116,7 +117,7 @@ public class GroundScript : MonoBehaviour
         }
     }
 
-    private int numRail = 1;
+    private int numRail = 1, numRailPort;
 
     private void Update()
     {
@@ -153,13 +154,11 @@ public class GroundScript : MonoBehaviour
 
                 if (groundObjPort[i].transform.localPosition.y - groundObjPort[i].GetComponent<RectTransform>().rect.height > ParentObjPort.transform.localPosition.y + 100f)
                 {
-                    // This shares numRail with the landscape loop, so both arrays must hold the
-                    // same number of tiles in the same order.
-                    float newCoords = groundObjPort[numRail].transform.localPosition.y - (groundObjPort[i].GetComponent<RectTransform>().rect.height - 50f);
+                    float newCoords = groundObjPort[numRailPort].transform.localPosition.y - (groundObjPort[i].GetComponent<RectTransform>().rect.height - 50f);
                     groundObjPort[i].transform.localPosition = new Vector3(groundObjPort[i].transform.localPosition.x, newCoords, groundObjPort[i].transform.localPosition.z);
 
 
-                    numRail = i;
+                    numRailPort = i;
                 }
             }
 
@@ -174,6 +173,8 @@ public class GroundScript : MonoBehaviour
             //Grass
             LeftGrass.transform.Rotate(Vector3.back * (Time.deltaTime * GrassSpeed));
             RightGrass.transform.Rotate(Vector3.forward * (Time.deltaTime * GrassSpeed));
+            LeftGrassPort.transform.Rotate(Vector3.back * (Time.deltaTime * GrassSpeed));
+            RightGrassPort.transform.Rotate(Vector3.forward * (Time.deltaTime * GrassSpeed));
 
         }
 

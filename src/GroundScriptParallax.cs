@@ -244,9 +244,8 @@ public class GroundScriptParallax : MonoBehaviour
             }
             UfoLandscape.transform.localPosition = new Vector3(Time.deltaTime * UfoSpeed + UfoLandscape.transform.localPosition.x,
                 UfoLandscape.transform.localPosition.y, UfoLandscape.transform.localPosition.z);
-            // The bob goes from 0 to pingpong above the start height, at a rate of UfoSpeed. It
-            // takes z from the world position, not the local one.
-            UfoLandscape.transform.localPosition = new Vector3(UfoLandscape.transform.localPosition.x, Mathf.PingPong(Time.time * UfoSpeed, pingpong) + UfoLandY, UfoLandscape.transform.position.z);
+            // The bob goes from 0 to pingpong above the start height, at a rate of UfoSpeed.
+            UfoLandscape.transform.localPosition = new Vector3(UfoLandscape.transform.localPosition.x, Mathf.PingPong(Time.time * UfoSpeed, pingpong) + UfoLandY, UfoLandscape.transform.localPosition.z);
         }
         
 
@@ -286,7 +285,7 @@ public class GroundScriptParallax : MonoBehaviour
             }
             UfoPort.transform.localPosition = new Vector3(Time.deltaTime * UfoSpeed + UfoPort.transform.localPosition.x,
                 UfoPort.transform.localPosition.y, UfoPort.transform.localPosition.z);
-            UfoPort.transform.localPosition = new Vector3(UfoPort.transform.localPosition.x, Mathf.PingPong(Time.time * UfoSpeed, pingpong) + UfoPortY, UfoPort.transform.position.z);
+            UfoPort.transform.localPosition = new Vector3(UfoPort.transform.localPosition.x, Mathf.PingPong(Time.time * UfoSpeed, pingpong) + UfoPortY, UfoPort.transform.localPosition.z);
         }
     }
 }

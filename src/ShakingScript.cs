@@ -13,12 +13,19 @@ public class ShakingScript : MonoBehaviour
     public float timerFloat = 20;
     float tempTime;
     bool StartAnim;
+    void Awake()
+    {
+        // The starting duration is stored once so the countdown can be reset after each shaking
+        // phase.
+        tempTime = timerFloat;
+    }
     void OnEnable()
     {
-        // The starting duration is stored so the countdown can be reset after each shaking phase.
-        tempTime = timerFloat;
         StartAnim = true;
         gameObject.transform.DOLocalRotate(new Vector3(0,0, -10), 0f, RotateMode.Fast);
+        // A disable during the still phase left the animation paused, so the shaking phase
+        // restarts it as OnStartAnimation does.
+        gameObject.GetComponent<DOTweenAnimation>().DORestart();
     }
 
     void Update()

@@ -49,10 +49,6 @@ using com.ootii.Messages;
 				HideButtonsPort[i].SetActive(false);
 			}
 
-			MessageDispatcher.AddListener("OnShowTutorial", OnShowTutorial, true);
-			MessageDispatcher.AddListener ("OnCloseTutorial", OnCloseTutorial, true);
-			MessageDispatcher.AddListener ("OnShowRestorDataPopup", OnShowRestorDataPopup, true);
-
 			tutorialPanel.SetActive (false);
 			tutorialPanelPort.SetActive (false);
 			IntoTutorialLand.SetActive (false);
@@ -80,7 +76,10 @@ using com.ootii.Messages;
 			}
 
 			if(ES2.Exists("TotalTutorial")){
-				tutorialStats = ES2.LoadArray<bool> ("TotalTutorial");
+				// A save from a version with fewer tutorials fills only the first flags; the rest
+				// keep their inspector values.
+				bool[] savedStats = ES2.LoadArray<bool> ("TotalTutorial");
+				System.Array.Copy (savedStats, tutorialStats, System.Math.Min (savedStats.Length, tutorialStats.Length));
 				// A false first flag means tutorial 0 has not been closed yet, so the intro
 				// bubbles run again. The intro always ends by requesting tutorial 0, so step 0
 				// marks the intro as done.
@@ -144,6 +143,12 @@ using com.ootii.Messages;
 				HideButtonsPort [4].SetActive (true);
 			}
 			//Hide all Button when game start
+		}
+
+		void OnEnable(){
+			MessageDispatcher.AddListener("OnShowTutorial", OnShowTutorial, true);
+			MessageDispatcher.AddListener ("OnCloseTutorial", OnCloseTutorial, true);
+			MessageDispatcher.AddListener ("OnShowRestorDataPopup", OnShowRestorDataPopup, true);
 		}
 
 		void OnDisable(){

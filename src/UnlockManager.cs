@@ -174,7 +174,7 @@ public class UnlockManager : MonoBehaviour
 	{
 		string data = (string) rMessage.Data;
 		textGallerySub.text = "Level " + data;
-		textGallerySubPort.text = data;
+		textGallerySubPort.text = "Level " + data;
 	}
 	
 	void OnShowPopupSetIcon(IMessage rMessage)
@@ -199,10 +199,12 @@ public class UnlockManager : MonoBehaviour
 		objPopupPort.transform.Find ("Text").GetComponent<TextMeshProUGUI> ().text = data[1];
 		objPopup.GetComponent<CanvasGroup> ().alpha = 1;
 		objPopupPort.GetComponent<CanvasGroup> ().alpha = 1;
-		// Pausing stops any running slide before the instant snap to the bottom reference. The
-		// popup then slides up over 0.5 s.
-		objPopup.transform.DOPause ();
-		objPopupPort.transform.DOPause ();
+		// Killing stops any running slide before the instant snap to the bottom reference, and
+		// stopping the pending wait keeps the last notice from fading this one. The popup then
+		// slides up over 0.5 s.
+		objPopup.transform.DOKill ();
+		objPopupPort.transform.DOKill ();
+		if(disablePopupRoutine != null) StopCoroutine(disablePopupRoutine);
 		objPopup.transform.DOMove (refLandBot.transform.position, 0, false);
 		objPopupPort.transform.DOMove (refPortBot.transform.position, 0, false);
 		// Both layouts call OnStartFading, and the restart inside it keeps only one wait running.

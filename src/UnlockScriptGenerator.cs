@@ -16,8 +16,11 @@ public class UnlockScriptGenerator : MonoBehaviour
     }
     public void OnResetDoor()
     {
-        Door_.SetActive(false);
+        // Played while the door is still active, since an inactive Animator ignores Play; the
+        // raycasts OnOpenDoor turned off come back for the next cycle.
         Door_.GetComponent<Animator>().Play("Close");
+        Door_.GetComponent<Image>().raycastTarget = true;
+        Door_.SetActive(false);
     }
     /// <summary>
     /// StartCoroutine fails on an inactive object, so the inactive case only deactivates instead.

@@ -141,8 +141,10 @@ public class UnlockSript : MonoBehaviour
                 nameblocksPorts[i].AddComponent<Button>();
             }
 
-            // OnEnable adds these listeners again each time it runs, and nothing shown removes
-            // them.
+            // OnEnable runs again after a disable, so the listeners it added before are removed
+            // first and each click reaches UnlockBtns once.
+            nameblocks[i].GetComponent<Button>().onClick.RemoveAllListeners();
+            nameblocksPorts[i].GetComponent<Button>().onClick.RemoveAllListeners();
             nameblocks[i].GetComponent<Button>().onClick.AddListener(() => UnlockBtns(Temp));
             nameblocksPorts[i].GetComponent<Button>().onClick.AddListener(() => UnlockBtns(Temp));
 
@@ -227,10 +229,9 @@ public class UnlockSript : MonoBehaviour
                             }
                         }
 
-                        // One catch-up pass adds only 1 to the world's total unlocks, however many
-                        // milestones it passed, while the per-milestone rewards below fire once
-                        // for each.
-                        totalUnlocks = ES2.Load<int>("TotalUnlocks_" + moneymanager.worldName) + 1;
+                        // One catch-up pass adds every milestone it passed to the world's total
+                        // unlocks, as the per-milestone rewards below fire once for each.
+                        totalUnlocks = ES2.Load<int>("TotalUnlocks_" + moneymanager.worldName) + GetCheckUnlocked - returnPosNum;
                         ES2.Save(totalUnlocks, "TotalUnlocks_" + moneymanager.worldName);
 
                         ES2.Save(GetCheckUnlocked, "btnName_" + nameString + "?tag=Unlocked");

@@ -93,6 +93,8 @@ public class CoinsTests : IDisposable
 		Assert.Equal(0, Money.TotalGold);
 		Assert.False(belt.OfferPopupReward[0].activeSelf);
 		Assert.Equal(2, All("GiftBox(Clone)").Count(b => b.GetComponent<Button>().enabled));
+		// The opened boxes are gone: only the new pair is on the belt.
+		Assert.Equal(2, All("GiftBox(Clone)").Length);
 	}
 
 	static void LevelTo25(GeneratorScript gen) { MessageDispatcher.SendMessage("test", "OnAdvisorUpgrade" + gen.name, 25.0 - gen.levelItem, 0); }
@@ -125,5 +127,22 @@ public class CoinsTests : IDisposable
 		double paid = Money.totalMoney - before;
 		Assert.Contains(paid, bonus.randomCoin);
 		Assert.Equal("$" + paid, All("BonusText(Clone)").Single().GetComponent<TextMeshPro>().text);
+	}
+
+	[Fact]
+	public void TheBonusCoinsRollOnceACycle()
+	{
+		TestWorld.Load();
+		Give(1e15);
+		BonusController bonus = TestWorld.Find<BonusController>("Managers/BonusController");
+		foreach (GeneratorScript gen in bonus.generators.Take(5)) LevelTo25(gen);
+		Assert.True(Rolled(bonus));
+		// With a 1 s countdown a cycle is a wait of 5 or 10 s, about 1 s and the 8 s roll, so 300 s
+		// hold about 15 to 21 rolls.
+		bonus.timeCoin = new float[] { 1 };
+		int rolls = 0;
+		MessageDispatcher.AddListener("PopButton", m => { if ((int)m.Data == 5) rolls++; }, true);
+		Host.Advance(300, 0.5f);
+		Assert.InRange(rolls, 13, 22);
 	}
 }

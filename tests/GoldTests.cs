@@ -154,6 +154,18 @@ public class GoldTests
 	}
 
 	[Fact]
+	public void AMilestonesParticleComesWhenTheParticleManagerIsBackOn()
+	{
+		Load(0);
+		ParticleManager particles = TestWorld.Find<ParticleManager>("Managers/ParticleManager");
+		particles.enabled = false;
+		particles.enabled = true;
+		MessageDispatcher.SendMessage(this, "OnIncrementMoney", 1e6, 0);
+		MessageDispatcher.SendMessage(this, "OnAdvisorUpgradeRestaurant", 24d, 0);
+		Assert.Single(Host.Objects, o => o.GetComponent<RecycleGameObject>() != null && o.activeInHierarchy);
+	}
+
+	[Fact]
 	public void TheShopsAdBoostIsChargedInGoldAndRaisesTheProfits()
 	{
 		Load(10);

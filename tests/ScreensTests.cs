@@ -52,6 +52,29 @@ public class ScreensTests : IDisposable
 	}
 
 	[Fact]
+	public void TheRoadAndTheGrassMoveAlikeInBothLayouts()
+	{
+		TestWorld.Load();
+		GroundScript ground = TestWorld.Find<GroundScript>("Scenery/Ground");
+		MessageDispatcher.SendMessage("test", "OnStartAnimWalk", 0, 0);
+		Host.Advance(30);
+		for (int i = 0; i < 3; i++) Assert.Equal(ground.groundObjLandscape[i].transform.localPosition.y, ground.groundObjPort[i].transform.localPosition.y);
+		Assert.NotEqual(0, ground.LeftGrassPort.transform.localEulerAngles.z);
+		Assert.Equal(ground.LeftGrass.transform.localEulerAngles, ground.LeftGrassPort.transform.localEulerAngles);
+	}
+
+	[Fact]
+	public void TheArrowHiddenAndShownAgainKeepsOnePulse()
+	{
+		TestWorld.Load();
+		GameObject arrow = GameObject.Find("Scenery/Arrow");
+		for (int i = 0; i < 3; i++) { Host.Advance(0.3f); arrow.SetActive(false); arrow.SetActive(true); }
+		Host.Frame();
+		// DOPause answers how many tweens run on the arrow.
+		Assert.Equal(1, DG.Tweening.ShortcutExtensions.DOPause(arrow.transform));
+	}
+
+	[Fact]
 	public void ABoughtCashUpgradeIsChargedAndNotOfferedAgainAfterARestart()
 	{
 		TestWorld.Load();

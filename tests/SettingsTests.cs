@@ -86,6 +86,17 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void ASaveWithFewerTutorialStepsKeepsThoseDoneAndStarts()
+	{
+		TestWorld.Load();
+		ES2.Save(new[] { true, true, true, true }, "TotalTutorial");
+		TestWorld.Restart();
+		Assert.Empty(Host.Errors);
+		Assert.True(Tutorial.tutorialStats[3] && Tutorial.HideButtonsLand[0].activeSelf);
+		Assert.False(Tutorial.tutorialStats[4]);
+	}
+
+	[Fact]
 	public void AHelpPanelShowsItsTopicAndCloses()
 	{
 		TestWorld.Load();

@@ -1,5 +1,5 @@
 // Stands in for DOTween (DG.Tweening): tweens of a Transform's position, scale and rotation run over the host's frames
-// (Host.OnFrame, Time.deltaTime), with delay, yoyo loops, the eases src uses, pause, and OnComplete at the end.
+// (Host.OnFrame, Time.deltaTime), with delay, yoyo loops, the eases src uses, pause, kill, and OnComplete at the end.
 // Written from its callers in src.
 using System;
 using System.Collections.Generic;
@@ -46,6 +46,14 @@ namespace DG.Tweening
 		{
 			var found = all.FindAll(t => t.target == target && !t.paused);
 			found.ForEach(t => t.paused = true);
+			return found.Count;
+		}
+
+		// A killed tween loses its target, so the next frame drops it.
+		internal static int Kill(Transform target)
+		{
+			var found = all.FindAll(t => t.target == target);
+			found.ForEach(t => t.target = null);
 			return found.Count;
 		}
 
@@ -150,6 +158,12 @@ namespace DG.Tweening
 		public static int DOPause(this Component target)
 		{
 			return Tween.Pause(target.transform);
+		}
+
+		// Kills the tweens of the component's transform; returns how many were killed.
+		public static int DOKill(this Component target, bool complete = false)
+		{
+			return Tween.Kill(target.transform);
 		}
 	}
 }
