@@ -288,9 +288,6 @@ public class TimeManager : MonoBehaviour
     {
 		double _AdMult = BoostGoldMultiplier + permanentAdMultiplier;
 
-		if (!adMultiplierStatus)
-			_AdMult = BoostGoldMultiplier + permanentAdMultiplier;
-
 		if (BoostGoldMultiplier == 0 && !adMultiplierStatus)
         {
 			_AdMult = 2;
