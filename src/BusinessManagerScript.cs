@@ -34,12 +34,12 @@ public class BusinessManagerScript : MonoBehaviour
 	/// </summary>
 	private void OnReduceTimeLaunch(IMessage rMessage)
 	{
-		float num = (float)rMessage.Data;
+		float seconds = (float)rMessage.Data;
 		// The key is written when the business is bought and reset to 0 once it opens, so after
 		// opening this still runs and keeps the timer clamped at zero.
 		if (ES2.Exists("OpenResort"))
 		{
-			this.TimeBusinessUnlock[0] -= num;
+			this.TimeBusinessUnlock[0] -= seconds;
 			// Clamped to zero here, but the launch button is only shown by Update or the offline
 			// check, which notice the timer expiring.
 			if (this.TimeBusinessUnlock[0] <= 0f)
@@ -61,17 +61,17 @@ public class BusinessManagerScript : MonoBehaviour
 		}
 		if (ES2.Exists("OpenOldSchool"))
 		{
-			this.TimeBusinessUnlock[1] -= num;
+			this.TimeBusinessUnlock[1] -= seconds;
 			if (this.TimeBusinessUnlock[1] <= 0f)
 			{
 				this.TimeBusinessUnlock[1] = 0f;
 			}
 			else
 			{
-				TimeSpan timeSpan2 = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[1]);
+				TimeSpan timeSpan = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[1]);
 				for (int j = 0; j < this.OldSchool_Message_2_Time.Length; j++)
 				{
-					this.OldSchool_Message_2_Time[j].text = ((int)timeSpan2.TotalHours).ToString("d2") + ":" + timeSpan2.Minutes.ToString("d2") + ":" + timeSpan2.Seconds.ToString("d2");
+					this.OldSchool_Message_2_Time[j].text = ((int)timeSpan.TotalHours).ToString("d2") + ":" + timeSpan.Minutes.ToString("d2") + ":" + timeSpan.Seconds.ToString("d2");
 				}
 			}
 			ES2.Save<float>(this.TimeBusinessUnlock[1], "OpenOldSchool");
@@ -232,11 +232,11 @@ public class BusinessManagerScript : MonoBehaviour
 		this.currentDate = DateTime.Now;
 		// The stored value is a DateTime.ToBinary number saved as a string. Elapsed seconds are
 		// rounded to int, and a clock set backwards gives a negative value that adds time back on.
-		int num = Convert.ToInt32(this.currentDate.Subtract(DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString"))).Subtract(default(TimeSpan))).TotalSeconds);
+		int secondsAway = Convert.ToInt32(this.currentDate.Subtract(DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString"))).Subtract(default(TimeSpan))).TotalSeconds);
 		if (this.timerLaunch[0])
 		{
-			Debug.Log(num.ToString() + " " + this.TimeBusinessUnlock[0].ToString());
-			this.TimeBusinessUnlock[0] -= (float)num;
+			Debug.Log(secondsAway.ToString() + " " + this.TimeBusinessUnlock[0].ToString());
+			this.TimeBusinessUnlock[0] -= (float)secondsAway;
 			// Uses <= here, while Update uses <, so a timer landing on exactly zero offline opens
 			// at once.
 			if (this.TimeBusinessUnlock[0] <= 0f)
@@ -249,8 +249,8 @@ public class BusinessManagerScript : MonoBehaviour
 		}
 		if (this.timerLaunch[1])
 		{
-			Debug.Log(num.ToString() + " " + this.TimeBusinessUnlock[1].ToString());
-			this.TimeBusinessUnlock[1] -= (float)num;
+			Debug.Log(secondsAway.ToString() + " " + this.TimeBusinessUnlock[1].ToString());
+			this.TimeBusinessUnlock[1] -= (float)secondsAway;
 			if (this.TimeBusinessUnlock[1] <= 0f)
 			{
 				this.timerLaunch[1] = false;
@@ -305,10 +305,10 @@ public class BusinessManagerScript : MonoBehaviour
 					// check above has already run.
 					return;
 				}
-				TimeSpan timeSpan2 = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[1]);
+				TimeSpan timeSpan = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[1]);
 				for (int j = 0; j < this.OldSchool_Message_2_Time.Length; j++)
 				{
-					this.OldSchool_Message_2_Time[j].text = ((int)timeSpan2.TotalHours).ToString("d2") + ":" + timeSpan2.Minutes.ToString("d2") + ":" + timeSpan2.Seconds.ToString("d2");
+					this.OldSchool_Message_2_Time[j].text = ((int)timeSpan.TotalHours).ToString("d2") + ":" + timeSpan.Minutes.ToString("d2") + ":" + timeSpan.Seconds.ToString("d2");
 				}
 			}
 		}
