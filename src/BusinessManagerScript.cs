@@ -50,7 +50,7 @@ public class BusinessManagerScript : MonoBehaviour
 			{
 				// Whole hours are used rather than Hours, so a countdown over a day still reads
 				// right: 90061 seconds gives "25:01:01".
-				TimeSpan timeSpan = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[0]);
+				TimeSpan timeSpan = TimeSpan.FromSeconds(this.TimeBusinessUnlock[0]);
 				for (int i = 0; i < this.Resort_Message_2_Time.Length; i++)
 				{
 					this.Resort_Message_2_Time[i].text = ((int)timeSpan.TotalHours).ToString("d2") + ":" + timeSpan.Minutes.ToString("d2") + ":" + timeSpan.Seconds.ToString("d2");
@@ -68,7 +68,7 @@ public class BusinessManagerScript : MonoBehaviour
 			}
 			else
 			{
-				TimeSpan timeSpan = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[1]);
+				TimeSpan timeSpan = TimeSpan.FromSeconds(this.TimeBusinessUnlock[1]);
 				for (int j = 0; j < this.OldSchool_Message_2_Time.Length; j++)
 				{
 					this.OldSchool_Message_2_Time[j].text = ((int)timeSpan.TotalHours).ToString("d2") + ":" + timeSpan.Minutes.ToString("d2") + ":" + timeSpan.Seconds.ToString("d2");
@@ -98,24 +98,22 @@ public class BusinessManagerScript : MonoBehaviour
 				// with the time left.
 				ES2.Save<float>(this.TimeBusinessUnlock[0], "OpenResort");
 				this.timerLaunch[0] = true;
-				string[] value = new string[]
+				MessageDispatcher.SendMessage(this, "OnSendAnalytics_Unity", new string[]
 				{
 					"Business",
 					"OpenResort"
-				};
-				MessageDispatcher.SendMessage(this, "OnSendAnalytics_Unity", value, 0f);
+				}, 0f);
 			}
 			else if (BusinessNum == 1)
 			{
 				this.OnShowUnlockBtn_OldSchool();
 				ES2.Save<float>(this.TimeBusinessUnlock[1], "OpenOldSchool");
 				this.timerLaunch[1] = true;
-				string[] value2 = new string[]
+				MessageDispatcher.SendMessage(this, "OnSendAnalytics_Unity", new string[]
 				{
 					"Business",
 					"OpenOldSchool"
-				};
-				MessageDispatcher.SendMessage(this, "OnSendAnalytics_Unity", value2, 0f);
+				}, 0f);
 			}
 			// Sent after 0.3 seconds, after the button swap above.
 			MessageDispatcher.SendMessage(this, "OnShowWatchLauch", 0, 0.3f);
@@ -232,11 +230,11 @@ public class BusinessManagerScript : MonoBehaviour
 		this.currentDate = DateTime.Now;
 		// The stored value is a DateTime.ToBinary number saved as a string. Elapsed seconds are
 		// rounded to int, and a clock set backwards gives a negative value that adds time back on.
-		int secondsAway = Convert.ToInt32(this.currentDate.Subtract(DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString"))).Subtract(default(TimeSpan))).TotalSeconds);
+		int secondsAway = Convert.ToInt32(this.currentDate.Subtract(DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString")))).TotalSeconds);
 		if (this.timerLaunch[0])
 		{
 			Debug.Log(secondsAway.ToString() + " " + this.TimeBusinessUnlock[0].ToString());
-			this.TimeBusinessUnlock[0] -= (float)secondsAway;
+			this.TimeBusinessUnlock[0] -= secondsAway;
 			// Uses <= here, while Update uses <, so a timer landing on exactly zero offline opens
 			// at once.
 			if (this.TimeBusinessUnlock[0] <= 0f)
@@ -250,7 +248,7 @@ public class BusinessManagerScript : MonoBehaviour
 		if (this.timerLaunch[1])
 		{
 			Debug.Log(secondsAway.ToString() + " " + this.TimeBusinessUnlock[1].ToString());
-			this.TimeBusinessUnlock[1] -= (float)secondsAway;
+			this.TimeBusinessUnlock[1] -= secondsAway;
 			if (this.TimeBusinessUnlock[1] <= 0f)
 			{
 				this.timerLaunch[1] = false;
@@ -271,8 +269,7 @@ public class BusinessManagerScript : MonoBehaviour
 		{
 			if (this.timerLaunch[0])
 			{
-				float deltaTime = Time.deltaTime;
-				this.TimeBusinessUnlock[0] -= deltaTime;
+				this.TimeBusinessUnlock[0] -= Time.deltaTime;
 				if (this.TimeBusinessUnlock[0] < 0f)
 				{
 					this.timerLaunch[0] = false;
@@ -283,7 +280,7 @@ public class BusinessManagerScript : MonoBehaviour
 				}
 				else
 				{
-					TimeSpan timeSpan = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[0]);
+					TimeSpan timeSpan = TimeSpan.FromSeconds(this.TimeBusinessUnlock[0]);
 					for (int i = 0; i < this.Resort_Message_2_Time.Length; i++)
 					{
 						this.Resort_Message_2_Time[i].text = ((int)timeSpan.TotalHours).ToString("d2") + ":" + timeSpan.Minutes.ToString("d2") + ":" + timeSpan.Seconds.ToString("d2");
@@ -292,8 +289,7 @@ public class BusinessManagerScript : MonoBehaviour
 			}
 			if (this.timerLaunch[1])
 			{
-				float deltaTime2 = Time.deltaTime;
-				this.TimeBusinessUnlock[1] -= deltaTime2;
+				this.TimeBusinessUnlock[1] -= Time.deltaTime;
 				if (this.TimeBusinessUnlock[1] < 0f)
 				{
 					this.timerLaunch[1] = false;
@@ -305,7 +301,7 @@ public class BusinessManagerScript : MonoBehaviour
 					// check above has already run.
 					return;
 				}
-				TimeSpan timeSpan = TimeSpan.FromSeconds((double)this.TimeBusinessUnlock[1]);
+				TimeSpan timeSpan = TimeSpan.FromSeconds(this.TimeBusinessUnlock[1]);
 				for (int j = 0; j < this.OldSchool_Message_2_Time.Length; j++)
 				{
 					this.OldSchool_Message_2_Time[j].text = ((int)timeSpan.TotalHours).ToString("d2") + ":" + timeSpan.Minutes.ToString("d2") + ":" + timeSpan.Seconds.ToString("d2");
