@@ -181,13 +181,13 @@ public class GeneratorScript : MonoBehaviour {
 
 	// The advisor checked the cash; the data is the number of levels.
 	void OnAdvisorBuy (IMessage rMessage) {
-		int num = (int)(double)rMessage.Data;
+		int levels = (int)(double)rMessage.Data;
 		double price = 0;
-		for (int i = 0; i < num; i++) {
+		for (int i = 0; i < levels; i++) {
 			price += LevelPrice (i);
 		}
 		MessageDispatcher.SendMessage (this, "OnDicrementMoney", price, 0);
-		OnAddLevels (num);
+		OnAddLevels (levels);
 	}
 
 	void OnLevelUpgrade (IMessage rMessage) {
@@ -252,8 +252,8 @@ public class GeneratorScript : MonoBehaviour {
 		OnUpdatePrice ();
 	}
 
-	void OnAddLevels (int num) {
-		levelItem += num;
+	void OnAddLevels (int levels) {
+		levelItem += levels;
 		isActiveGen = levelItem > 0;
 		OnChangeEarnings ();
 		OnUpdatePrice ();

@@ -52,10 +52,10 @@ public class MoneyManager : MoneyUnitHandler
 
 	void OnIncrementMoney(IMessage rMessage)
 	{
-		double num = (double)rMessage.Data;
-		totalMoney += num;
-		lifeTimeEarnings += num;
-		seasonEarnings += num;
+		double amount = (double)rMessage.Data;
+		totalMoney += amount;
+		lifeTimeEarnings += amount;
+		seasonEarnings += amount;
 		ES2.Save(lifeTimeEarnings, "TotalLifeTimeEarning" + worldName);
 		OnSaveMoney();
 		MessageDispatcher.SendMessage(this, "OnCheckInvestors", lifeTimeEarnings, 0);
