@@ -101,7 +101,7 @@ public class QuickBuyManager : MonoBehaviour
             {
                 // Shows the price carried in Data[1], formatted by the money manager; the
                 // receiving view is enabled and tinted available.
-                quickBuyBtn_Angle[i].transform.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text = mainMoney.GetStringForValueNumbers(valueReceived[1]).ToString();
+                quickBuyBtn_Angle[i].transform.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text = mainMoney.GetStringForValueNumbers(valueReceived[1]);
                 quickBuyBtn_Angle[i].transform.GetChild(2).GetComponent<Image>().color = ColorAvail;
                 quickBuyBtn_Angle[i].transform.GetChild(2).GetComponent<Button>().interactable = true;
             }
@@ -123,7 +123,7 @@ public class QuickBuyManager : MonoBehaviour
         {
             for (int i = 0; i < quickBuyBtn.Length; i++)
             {
-                quickBuyBtn[i].transform.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text = mainMoney.GetStringForValueNumbers(valueReceived[1]).ToString();
+                quickBuyBtn[i].transform.GetChild(1).GetChild(1).GetComponent<TextMeshProUGUI>().text = mainMoney.GetStringForValueNumbers(valueReceived[1]);
                 quickBuyBtn[i].transform.GetChild(2).GetComponent<Image>().color = ColorAvail;
                 quickBuyBtn[i].transform.GetChild(2).GetComponent<Button>().interactable = true;
             }
