@@ -59,14 +59,14 @@ public class EzBuyUpgradeScript : MonoBehaviour
 	}
 	private void OnChangeStatusEzBuy (IMessage rMessage)
 	{
-		// Layout is {flag, total}: flag 0 disables the button and 1 enables it; any other flag
+		// Layout is {flag, profit}: flag 0 disables the button and 1 enables it; any other flag
 		// leaves it unchanged.
 		double[] arrData = (double[])rMessage.Data;
 		if (arrData[0] == 0)
 		{
 			for (int i = 0; i < EzBuyBtn.Length; i++)
 			{
-				// The label shows the summed cost of the affordable set, written as "x" followed
+				// The label shows the profit multiplier of the one-tap upgrade, written as "x" followed
 				// by that number.
 				EzBuyBtn[i].transform.Find("Name").transform.Find("xMultiplier").GetComponent<TextMeshProUGUI>().text = "x"+ arrData[1];
 
