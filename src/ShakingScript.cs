@@ -34,7 +34,6 @@ public class ShakingScript : MonoBehaviour
         {
             float deltaTime = Time.deltaTime;
             timerFloat -= deltaTime;
-            TimeSpan convertedTime = TimeSpan.FromSeconds(deltaTime);
             if (timerFloat < 0)
             {
                 StartAnim = false;
