@@ -81,8 +81,7 @@ public class BonusController : MonoBehaviour {
 	{
 		if(startTime)
 		{
-			var deltaTime = Time.deltaTime;
-			usedTime -= deltaTime;	
+			usedTime -= Time.deltaTime;	
 			if (usedTime < 0.0f)
 			{
                 usedTime=0;

@@ -85,8 +85,7 @@ public class CoinScript : MonoBehaviour {
     {
         if (countdownSpawn == true)
         {
-            float timer3 = Time.deltaTime;
-            timeShowup -= timer3;
+            timeShowup -= Time.deltaTime;
             // After about one second of resting, the coin flies to its counter by itself.
             if (timeShowup < 0)
             {

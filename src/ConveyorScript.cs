@@ -192,8 +192,7 @@ public class ConveyorScript : MonoBehaviour
             {
                 if (countdownSpawn == true)
                 {
-                    float fDT = Time.deltaTime;
-                    timeShowup -= fDT;
+                    timeShowup -= Time.deltaTime;
                     if (timeShowup < 0)
                     {
 
@@ -224,8 +223,7 @@ public class ConveyorScript : MonoBehaviour
                 // the spawn countdown restarts.
                 if (hasActiveGift == true)
                 {
-                    float fDT = Time.deltaTime;
-                    TimeGiftLeft -= fDT;
+                    TimeGiftLeft -= Time.deltaTime;
                     if (TimeGiftLeft < 0)
                     {
                         TimeGiftLeft = tempGiftLeft;

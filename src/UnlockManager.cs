@@ -263,10 +263,9 @@ public class UnlockManager : MonoBehaviour
 			
 			if(startFade)
 			{
-				float t = Time.deltaTime;
 				// timeFade grows at half real time. Lerp clamps it, so alpha reaches 0 after 2 s
 				// (0.5 at 1 s), and the popup is hidden once timeFade passes 2, about 4 s in.
-				timeFade += 0.5f * t;
+				timeFade += 0.5f * Time.deltaTime;
 				if(timeFade > 2)
 				{
 					startFade = false;
