@@ -96,14 +96,14 @@ public class ExplorationTutorial : MonoBehaviour
 
     private void OnTutorialClose(IMessage rMessage)
     {
-        int var = (int)rMessage.Data;
+        int tutorialIndex = (int)rMessage.Data;
 
         // A hint is only saved as seen once. Repeat close messages do nothing.
-        if (!tutorialActive[var])
+        if (!tutorialActive[tutorialIndex])
         {
             OnCloseTutorialsPanel();
             OnCloseTutorials();
-            tutorialActive[var] = true;
+            tutorialActive[tutorialIndex] = true;
             ES2.Save(tutorialActive, "ExplorationTutorial");
         }
     }

@@ -56,27 +56,27 @@ public class SpinnerTutorial : MonoBehaviour
         
         // The message data must be a boxed int that indexes tutorialActive, TutorialObj,
         // TutorialObjPort and tutorialMessage alike.
-        int rdatea = (int)rMessage.Data;
+        int tutorialIndex = (int)rMessage.Data;
 
         bool checkableToOn = true;
 
         // A step shows only while its flag is false, so a closed step is never shown again.
-        if (tutorialActive[rdatea] == false & checkableToOn) { 
+        if (tutorialActive[tutorialIndex] == false & checkableToOn) { 
             // Every other step is hidden first, so at most one step is visible at a time.
             OnCloseTutorials();
             OnShowTutorialsPanel();
-            TutorialObj[rdatea].SetActive(true);
-            TutorialObj[rdatea].transform.GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = tutorialMessage[rdatea];
+            TutorialObj[tutorialIndex].SetActive(true);
+            TutorialObj[tutorialIndex].transform.GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = tutorialMessage[tutorialIndex];
 
-            TutorialObjPort[rdatea].SetActive(true);
-            TutorialObjPort[rdatea].transform.GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = tutorialMessage[rdatea];
+            TutorialObjPort[tutorialIndex].SetActive(true);
+            TutorialObjPort[tutorialIndex].transform.GetChild(2).GetComponentInChildren<TMPro.TextMeshProUGUI>().text = tutorialMessage[tutorialIndex];
 
-            if (rdatea == 0 || rdatea == 1)
+            if (tutorialIndex == 0 || tutorialIndex == 1)
             {
-                TutorialObj[rdatea].transform.GetChild(1).gameObject.SetActive(true);
-                TutorialObjPort[rdatea].transform.GetChild(1).gameObject.SetActive(true);
+                TutorialObj[tutorialIndex].transform.GetChild(1).gameObject.SetActive(true);
+                TutorialObjPort[tutorialIndex].transform.GetChild(1).gameObject.SetActive(true);
             }
-            else if (rdatea == 3)
+            else if (tutorialIndex == 3)
             {
                 // Step 3 closes itself after five seconds, which also marks it done and saves.
                 MessageDispatcher.SendMessage(this, "SpinnerTutorialClose", 3, 5.0f);
@@ -84,20 +84,20 @@ public class SpinnerTutorial : MonoBehaviour
       
 
             //Analytic
-            if (rdatea == 0)
+            if (tutorialIndex == 0)
             {
                 MessageDispatcher.SendMessage(this, "OnGA_Report", "SpinnerTutorial:ShowSpinner", 0f);
             }
-            else if (rdatea == 1)
+            else if (tutorialIndex == 1)
             {
                 MessageDispatcher.SendMessage(this, "OnGA_Report", "SpinnerTutorial:ShowSpinnerPopup", 0f);
             }
-            else if(rdatea == 2)
+            else if(tutorialIndex == 2)
             {
                 // Step 2 hides its skip button, and both the landscape and portrait copies must
                 // have a child named "skipBtn".
-                TutorialObj[rdatea].transform.Find("skipBtn").gameObject.SetActive(false);
-                TutorialObjPort[rdatea].transform.Find("skipBtn").gameObject.SetActive(false);
+                TutorialObj[tutorialIndex].transform.Find("skipBtn").gameObject.SetActive(false);
+                TutorialObjPort[tutorialIndex].transform.Find("skipBtn").gameObject.SetActive(false);
 
                 MessageDispatcher.SendMessage(this, "OnGA_Report", "SpinnerTutorial:FinishTutorial", 0f);
             }
@@ -124,14 +124,14 @@ public class SpinnerTutorial : MonoBehaviour
 
     void OnTutorialClose(IMessage rMessage)
     {
-        int rdatea = (int)rMessage.Data;
+        int tutorialIndex = (int)rMessage.Data;
 
         // Closing an already closed step does nothing, so repeated or delayed close messages
         // neither hide the current step nor save again.
-        if (tutorialActive[rdatea] == false) { 
+        if (tutorialActive[tutorialIndex] == false) { 
             OnCloseTutorialsPanel();
             OnCloseTutorials();
-            tutorialActive[rdatea] = true;
+            tutorialActive[tutorialIndex] = true;
             ES2.Save(tutorialActive, "SpinnerTutorial");
         }
     }
