@@ -356,7 +356,7 @@ public class ConveyorScript : MonoBehaviour
         // Offered and IconToUsed are read after this wait, not at tap time.
         yield return new WaitForSeconds(0.3f);
 
-        GameObject holdBird;
+        GameObject coin;
         Vector3 giftBoxPos = Vector3.zero;
         Vector3 newPos = Vector3.zero;
         Transform giftBoxparent = null;
@@ -386,20 +386,20 @@ public class ConveyorScript : MonoBehaviour
 
         }
 
-        holdBird = Instantiate(CashPrefab, newPos, Quaternion.identity);
+        coin = Instantiate(CashPrefab, newPos, Quaternion.identity);
         // Parenting without keeping world position makes the local position equal the box's local
         // position. This is the box's parent, so the coin starts on the box.
-        holdBird.transform.SetParent(giftBoxparent, false);
+        coin.transform.SetParent(giftBoxparent, false);
         Vector3 rndp = RandomCircle(giftBoxPos, 50);
         // X stays on the box. Only y is scattered, within 50 either side of the box and raised by
         // 30.
-        holdBird.transform.localPosition = new Vector3(holdBird.transform.localPosition.x, rndp.y + 30, rndp.z);
-        holdBird.GetComponent<Image>().sprite = IconToUsed;
-        holdBird.GetComponent<CoinScript>().nameIcon = Offered;
-        holdBird.GetComponent<CoinScript>().Orientation = orientation;
+        coin.transform.localPosition = new Vector3(coin.transform.localPosition.x, rndp.y + 30, rndp.z);
+        coin.GetComponent<Image>().sprite = IconToUsed;
+        coin.GetComponent<CoinScript>().nameIcon = Offered;
+        coin.GetComponent<CoinScript>().Orientation = orientation;
 
         // Reparenting here keeps the world position, so the coin stays where it was placed.
-        holdBird.transform.SetParent(holderParent);
+        coin.transform.SetParent(holderParent);
 
         if (Offered == "Cash")
         {
@@ -409,29 +409,29 @@ public class ConveyorScript : MonoBehaviour
                 holdAdd = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().totalMoney * 0.25 / 5;
             }
                 
-            holdBird.GetComponent<CoinScript>().CashAmout = holdAdd;
-            holdBird.GetComponent<CoinScript>().GotoObj = Cash;
+            coin.GetComponent<CoinScript>().CashAmout = holdAdd;
+            coin.GetComponent<CoinScript>().GotoObj = Cash;
         }
         else if (Offered == "RocketFuel")
         {
-            holdBird.GetComponent<CoinScript>().CashAmout = 1;
-            holdBird.GetComponent<CoinScript>().GotoObj = Golds;
+            coin.GetComponent<CoinScript>().CashAmout = 1;
+            coin.GetComponent<CoinScript>().GotoObj = Golds;
         }
         else if (Offered == "Cash_Big")
         {
             // Divided by 15 because OnCloseRewardPopup drops 15 coins. At 300 money each coin
             // carries 40, about 600 in total, which matches the offered totalMoney*2.
             double holdAdd = GameObject.Find("Managers/MoneyManager").GetComponent<MoneyManager>().totalMoney * 2 / 15;
-            holdBird.GetComponent<CoinScript>().CashAmout = holdAdd;
-            holdBird.GetComponent<CoinScript>().GotoObj = Cash;
+            coin.GetComponent<CoinScript>().CashAmout = holdAdd;
+            coin.GetComponent<CoinScript>().GotoObj = Cash;
         }
         else if (Offered == "RocketFuel_Big")
         {
-            holdBird.GetComponent<CoinScript>().CashAmout = 1;
-            holdBird.GetComponent<CoinScript>().GotoObj = Golds;
+            coin.GetComponent<CoinScript>().CashAmout = 1;
+            coin.GetComponent<CoinScript>().GotoObj = Golds;
         }
 
-        holdBird.GetComponent<CoinScript>().enabled = true;
+        coin.GetComponent<CoinScript>().enabled = true;
     }
 
 
