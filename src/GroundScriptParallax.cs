@@ -147,9 +147,8 @@ public class GroundScriptParallax : MonoBehaviour
 
     private void Update()
     {
-        // This holds the screen width and is used as the horizontal reset offset for the sky
-        // objects.
-        float ScreenY = Screen.width;
+        // The screen width is the horizontal reset offset for the sky objects.
+        float screenWidth = Screen.width;
         if (OnStartAnimation)
         {
             //Landscape Only
@@ -216,9 +215,9 @@ public class GroundScriptParallax : MonoBehaviour
             {
                 // A cloud jumps back to x = screen width once the screen width plus its x is 40 or
                 // less. This assumes CloudSpeed is negative.
-                if (ScreenY + CloudsLandscape[i].transform.localPosition.x <= 40f)
+                if (screenWidth + CloudsLandscape[i].transform.localPosition.x <= 40f)
                 {
-                    CloudsLandscape[i].transform.localPosition = new Vector3(ScreenY, CloudsLandscape[i].transform.localPosition.y, CloudsLandscape[i].transform.localPosition.z);
+                    CloudsLandscape[i].transform.localPosition = new Vector3(screenWidth, CloudsLandscape[i].transform.localPosition.y, CloudsLandscape[i].transform.localPosition.z);
                 }
             }
             for (int i = 0; i < CloudsLandscape.Length; i++)
@@ -228,7 +227,7 @@ public class GroundScriptParallax : MonoBehaviour
             }
 
             //LANDSCAPE AIRPLANE
-            if (ScreenY + airplaneLandscape.transform.localPosition.x >= 2200)
+            if (screenWidth + airplaneLandscape.transform.localPosition.x >= 2200)
             {
                 airplaneLandscape.transform.localPosition = new Vector3(-2200, airplaneLandscape.transform.localPosition.y, airplaneLandscape.transform.localPosition.z);
             }
@@ -237,7 +236,7 @@ public class GroundScriptParallax : MonoBehaviour
 
 
             //LANDSCAPE UFO
-            if (ScreenY + UfoLandscape.transform.localPosition.x >= 2200)
+            if (screenWidth + UfoLandscape.transform.localPosition.x >= 2200)
             {
                 UfoLandscape.transform.localPosition = new Vector3(-2200,
                     UfoLandscape.transform.localPosition.y, UfoLandscape.transform.localPosition.z);
@@ -256,9 +255,9 @@ public class GroundScriptParallax : MonoBehaviour
             //PORTRAIT CLOUDS
             for (int i = 0; i < CloudsPort.Length; i++)
             {
-                if (ScreenY + CloudsPort[i].transform.localPosition.x <= 40f)
+                if (screenWidth + CloudsPort[i].transform.localPosition.x <= 40f)
                 {
-                    CloudsPort[i].transform.localPosition = new Vector3(ScreenY, CloudsPort[i].transform.localPosition.y, CloudsPort[i].transform.localPosition.z);
+                    CloudsPort[i].transform.localPosition = new Vector3(screenWidth, CloudsPort[i].transform.localPosition.y, CloudsPort[i].transform.localPosition.z);
                 }
             }
             for (int i = 0; i < CloudsPort.Length; i++)
@@ -269,7 +268,7 @@ public class GroundScriptParallax : MonoBehaviour
 
 
             //AIRPLANE
-            if (ScreenY + airplanePortrait.transform.localPosition.x >= 1400)
+            if (screenWidth + airplanePortrait.transform.localPosition.x >= 1400)
             {
                 airplanePortrait.transform.localPosition = new Vector3(-1400, airplanePortrait.transform.localPosition.y, airplanePortrait.transform.localPosition.z);
             }
@@ -278,7 +277,7 @@ public class GroundScriptParallax : MonoBehaviour
 
 
             //PORTRAIT UFO
-            if (ScreenY + UfoPort.transform.localPosition.x >= 1400)
+            if (screenWidth + UfoPort.transform.localPosition.x >= 1400)
             {
                 UfoPort.transform.localPosition = new Vector3(-1400,
                     UfoPort.transform.localPosition.y, UfoPort.transform.localPosition.z);
