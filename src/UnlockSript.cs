@@ -390,8 +390,6 @@ public class UnlockSript : MonoBehaviour
         {
             for (int i = 0; i < numLevelDoubleSpeed.Length; i++)
             {
-                int tempInt = numLevelDoubleSpeed[i];
-
                 if (numLevels[numLevelUnlocked] == numLevelDoubleSpeed[i])
                 {
                     textNumMultiplier.GetComponent<TMP_Text>().text = "x2";
@@ -404,8 +402,6 @@ public class UnlockSript : MonoBehaviour
             // the multiplier text instead of "x2".
             for (int i = 0; i < LevelProfitMultiplier.Length; i++)
             {
-                int tempInt = LevelProfitMultiplier[i];
-
                 if (numLevels[numLevelUnlocked] == LevelProfitMultiplier[i])
                 {
                     textNumMultiplier.GetComponent<TMP_Text>().text = "x" + numProfitMultiplierAdd[i];
