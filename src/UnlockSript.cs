@@ -202,18 +202,18 @@ public class UnlockSript : MonoBehaviour
                 {
                     int GetCheckLevel = ES2.Load<int>("btnName_" + nameString + "?tag=Level");
 
-                    int returnPosNum = GetCheckUnlocked;
+                    int unlockedBefore = GetCheckUnlocked;
                     bool onCheckDone = false;
                     // Level threshold of the next milestone not yet unlocked.
-                    int i = numLevels[GetCheckUnlocked];
+                    int nextLevel = numLevels[GetCheckUnlocked];
                     // A level above the next milestone can happen when several levels are bought
                     // at once. An equal level unlocks exactly one milestone.
-                    if (GetCheckLevel > i)
+                    if (GetCheckLevel > nextLevel)
                     {
                         // Skips past every milestone whose level the saved level has reached. For
                         // example, with numLevels {25, 50, 100} and level 120 from index 0, it
                         // ends at 3 and sets OnDoneUnlock without reading past the array end.
-                        while (GetCheckLevel >= i && (onCheckDone == false))
+                        while (GetCheckLevel >= nextLevel && (onCheckDone == false))
                         {
                             GetCheckUnlocked++;
                             
@@ -225,25 +225,25 @@ public class UnlockSript : MonoBehaviour
                             }
                             else
                             {
-                                i = numLevels[GetCheckUnlocked];
+                                nextLevel = numLevels[GetCheckUnlocked];
                             }
                         }
 
                         // One catch-up pass adds every milestone it passed to the world's total
                         // unlocks, as the per-milestone rewards below fire once for each.
-                        totalUnlocks = ES2.Load<int>("TotalUnlocks_" + moneymanager.worldName) + GetCheckUnlocked - returnPosNum;
+                        totalUnlocks = ES2.Load<int>("TotalUnlocks_" + moneymanager.worldName) + GetCheckUnlocked - unlockedBefore;
                         ES2.Save(totalUnlocks, "TotalUnlocks_" + moneymanager.worldName);
 
                         ES2.Save(GetCheckUnlocked, "btnName_" + nameString + "?tag=Unlocked");
                         // Grants rewards and shows the popup for each milestone from the old saved
                         // count up to the new one. It runs after the count is saved, so a later
                         // check starts from the new position.
-                        for (int j = returnPosNum; j < GetCheckUnlocked; j++)
+                        for (int j = unlockedBefore; j < GetCheckUnlocked; j++)
                         {
                             OnCheckLevelDoubleSpeed(j);
                         }
                     }
-                    else if (GetCheckLevel == i)
+                    else if (GetCheckLevel == nextLevel)
                     {
                         OnCheckLevelDoubleSpeed(GetCheckUnlocked);
                         GetCheckUnlocked++;
