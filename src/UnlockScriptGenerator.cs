@@ -32,7 +32,7 @@ public class UnlockScriptGenerator : MonoBehaviour
             // Turns off raycasts so the door stops catching clicks while it opens.
             Door_.GetComponent<Image>().raycastTarget = false;
             Door_.GetComponent<Animator>().Play("OnOpenDoor");
-            StartCoroutine(OnDisableRayCast());
+            StartCoroutine(DeactivateAfterOpening());
         }
         else
         {
@@ -45,14 +45,14 @@ public class UnlockScriptGenerator : MonoBehaviour
         {
             Door_.SetActive(true);
             Door_.GetComponent<Animator>().Play("OnOpenDoor");
-            StartCoroutine(OnDisableRayCast());
+            StartCoroutine(DeactivateAfterOpening());
         }
         else
         {
             gameObject.SetActive(false);
         }
     }
-    IEnumerator OnDisableRayCast()
+    IEnumerator DeactivateAfterOpening()
     {
         yield return new WaitForSeconds(1);
         yield return new WaitForSeconds(0.3f);
