@@ -114,8 +114,7 @@ public class BonusController : MonoBehaviour {
 		tmproPrefab.GetComponent<TextMeshPro>().text = "$"+coinNum;
         MessageDispatcher.SendMessage(this, "OnIncrementMoney", coinNum, 0);
          GameObjectUtil.Instantiate(coinPrefab, btnObj.transform.position);
-         var TotalPrefab = Instantiate(tmproPrefab);
-         TotalPrefab.transform.position=btnObj.transform.position;
+         Instantiate(tmproPrefab).transform.position=btnObj.transform.position;
     }
 
     	
