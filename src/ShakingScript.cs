@@ -32,8 +32,7 @@ public class ShakingScript : MonoBehaviour
     {
         if (StartAnim)
         {
-            float deltaTime = Time.deltaTime;
-            timerFloat -= deltaTime;
+            timerFloat -= Time.deltaTime;
             if (timerFloat < 0)
             {
                 StartAnim = false;
