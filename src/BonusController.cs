@@ -81,8 +81,7 @@ public class BonusController : MonoBehaviour {
 	{
 		if(startTime)
 		{
-			var deltaTime = Time.deltaTime;
-			usedTime -= deltaTime;	
+			usedTime -= Time.deltaTime;	
 			if (usedTime < 0.0f)
 			{
                 usedTime=0;
@@ -115,8 +114,7 @@ public class BonusController : MonoBehaviour {
 		tmproPrefab.GetComponent<TextMeshPro>().text = "$"+coinNum;
         MessageDispatcher.SendMessage(this, "OnIncrementMoney", coinNum, 0);
          GameObjectUtil.Instantiate(coinPrefab, btnObj.transform.position);
-         var TotalPrefab = Instantiate(tmproPrefab);
-         TotalPrefab.transform.position=btnObj.transform.position;
+         Instantiate(tmproPrefab).transform.position=btnObj.transform.position;
     }
 
     	

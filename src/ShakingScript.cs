@@ -32,9 +32,7 @@ public class ShakingScript : MonoBehaviour
     {
         if (StartAnim)
         {
-            float deltaTime = Time.deltaTime;
-            timerFloat -= deltaTime;
-            TimeSpan convertedTime = TimeSpan.FromSeconds(deltaTime);
+            timerFloat -= Time.deltaTime;
             if (timerFloat < 0)
             {
                 StartAnim = false;
