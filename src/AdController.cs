@@ -144,8 +144,7 @@ public class AdController : MonoBehaviour
 
     private void RewardedVideoAvailabilityChangedEvent(bool available)
     {
-        bool rewardedVideoAvailability = available;
-        Debug.Log("IronSource Reward Ads Status " + rewardedVideoAvailability);
+        Debug.Log("IronSource Reward Ads Status " + available);
     }
 
     void RewardedVideoAdClosedEvent()
