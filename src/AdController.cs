@@ -458,9 +458,9 @@ public class AdController : MonoBehaviour
             else
             {
                 MessageDispatcher.SendMessage(this, "OnWatchingAds", 0, 0f);
-                // Method runs when this video ends and decides between granting the reward and the
-                // failure path.
-                AdsManager.instance.ShowRewardedVideo(Method);
+                // OnSimpleAdsVideoEnded runs when this video ends and decides between granting the reward
+                // and the failure path.
+                AdsManager.instance.ShowRewardedVideo(OnSimpleAdsVideoEnded);
                 MessageDispatcher.SendMessage(this, "VerySimpleAdsRewardShow", 1, 0f);
 
             }
@@ -488,7 +488,7 @@ public class AdController : MonoBehaviour
     /// A completed video gives the reward 0.5 seconds later through OnAdDoneShow. An unfinished one
     /// gives no reward, brings the music back and reports a failure only for the UFO offer.
     /// </summary>
-    void Method(bool success)
+    void OnSimpleAdsVideoEnded(bool success)
     {
         if (success)
         {
