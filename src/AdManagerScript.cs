@@ -43,15 +43,14 @@ public class AdManagerScript : MonoBehaviour
         bool isPlaying = GameObject.Find("GameTimer").GetComponent<AdController>().playingAds;
         if (!isPlaying)
         {
-            // The bool cast uses Unity's object test, so a missing or destroyed "Options" object
-            // counts as no connection.
-            if ((bool)GameObject.Find("Options"))
+            // Unity's object test: a missing or destroyed "Options" object counts as no connection.
+            if (GameObject.Find("Options"))
             {
                 _hasConnection = GameObject.Find("Options").GetComponent<NetWorkCheck>().networkState;
             }
 
 
-            if (_hasConnection && (bool)GameObject.Find("GameTimer") && !isPlaying)
+            if (_hasConnection && GameObject.Find("GameTimer") && !isPlaying)
             {
                 // OnCheckAds also records which network is ready, so this poll refreshes the
                 // choice that OnShowingAds uses.
@@ -98,7 +97,7 @@ public class AdManagerScript : MonoBehaviour
         bool isPlaying = GameObject.Find("GameTimer").GetComponent<AdController>().playingAds;
         if (!isPlaying)
         {
-            if ((bool)GameObject.Find("Options"))
+            if (GameObject.Find("Options"))
             {
                 _hasConnection = GameObject.Find("Options").GetComponent<NetWorkCheck>().networkState;
             }
@@ -120,7 +119,7 @@ public class AdManagerScript : MonoBehaviour
 
             bool ifHasAdsAvailable = false;
             //if GameTimer on Scene?
-            if ((bool)GameObject.Find("GameTimer"))
+            if (GameObject.Find("GameTimer"))
             {
                 // This runs OnCheckAds right before the request, so OnShowingAds gets a network
                 // name that is up to date.
