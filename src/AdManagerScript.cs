@@ -117,16 +117,16 @@ public class AdManagerScript : MonoBehaviour
                 return;
             }
 
-            bool ifHasAdsAvailable = false;
+            bool adReady = false;
             //if GameTimer on Scene?
             if (GameObject.Find("GameTimer"))
             {
                 // This runs OnCheckAds right before the request, so OnShowingAds gets a network
                 // name that is up to date.
-                ifHasAdsAvailable = GameObject.Find("GameTimer").GetComponent<AdController>().OnCheckAds();
+                adReady = GameObject.Find("GameTimer").GetComponent<AdController>().OnCheckAds();
             }
 
-            if (!ifHasAdsAvailable)
+            if (!adReady)
             {
                 Tittle_text[0].text = "No Ads Available!";
                 Tittle_text[1].text = "No Ads Available!";
