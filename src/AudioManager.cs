@@ -37,7 +37,7 @@ public class AudioManager : MonoBehaviour
         {
             if (this != _instance)
             {
-                Destroy(this.gameObject.gameObject);
+                Destroy(this.gameObject);
             }
         }
 
