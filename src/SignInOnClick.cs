@@ -33,8 +33,7 @@ public class SignInOnClick : MonoBehaviour {
 		// A retry timer: when OnStartTime is set after a failure, another attempt runs once
 		// TimeToLoginAgain seconds have counted down.
 		if (OnStartTime) {
-			float deltaTimeT = Time.deltaTime;
-			TimeToLoginAgain -= deltaTimeT;
+			TimeToLoginAgain -= Time.deltaTime;
 			if (TimeToLoginAgain < 0) {
 				OnStartTime  = false;
 				// The original interval is restored so each retry waits the full period again.
