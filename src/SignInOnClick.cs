@@ -20,9 +20,9 @@ public class SignInOnClick : MonoBehaviour {
 	public float TimeToLoginAgain = 10.0f;
 	private float TimeToLoginAgainTemp;
 	public bool OnStartTime;
-	private bool OnGotoScene;
+	private bool sceneLoadStarted;
 	int numLoginAttemp;
-	bool flagSign;
+	bool nextSceneCalled;
 
 	void OnEnable ()	
 	{
@@ -193,18 +193,18 @@ public class SignInOnClick : MonoBehaviour {
 
 	void OnStartLoadScene ()
 	{
-		// OnGotoScene guards against several success and failure paths each starting a scene load.
-		if (!OnGotoScene) {
-			OnGotoScene = true;
+		// sceneLoadStarted guards against several success and failure paths each starting a scene load.
+		if (!sceneLoadStarted) {
+			sceneLoadStarted = true;
 			StartCoroutine(OnDelayEnterScene());
 		}
 	}
 	IEnumerator OnDelayEnterScene()
 	{
 		yield return new WaitForSeconds (3.0f);
-		if (!flagSign) {
+		if (!nextSceneCalled) {
 			GameObject.Find("Main Camera").GetComponent<SplashScript>().OnStartLoadNextScene();
-			flagSign = true;
+			nextSceneCalled = true;
 		}
 	}
 
