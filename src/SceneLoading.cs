@@ -13,10 +13,10 @@ public class SceneLoading : MonoBehaviour
     public GameObject landScape;
     private bool portraitcheck;
     private bool landscapecheck;
-    private bool OnDone;
+    private bool splashRemoved;
     void OnEnable()
     {
-        OnDone = false;
+        splashRemoved = false;
         StartCoroutine(OnRemoveSplashScreen());
         MessageDispatcher.AddListener("OnStartChangeScene", OnExitScene, true);
     }
@@ -32,7 +32,7 @@ public class SceneLoading : MonoBehaviour
     }
     void Start()
     {
-        OnDone = false;
+        splashRemoved = false;
         OnShowScreen();
     }
     /// <summary>
@@ -70,7 +70,7 @@ public class SceneLoading : MonoBehaviour
     void Update()
     {
         // Once the splash is removed, orientation changes no longer reactivate either layout.
-        if (!OnDone)
+        if (!splashRemoved)
         {
             if (Input.deviceOrientation == DeviceOrientation.LandscapeLeft || Input.deviceOrientation == DeviceOrientation.LandscapeRight)
             {
@@ -101,12 +101,12 @@ public class SceneLoading : MonoBehaviour
         }
     }
     /// <summary>
-    /// Sets OnDone before hiding so Update cannot turn a layout back on afterwards.
+    /// Sets splashRemoved before hiding so Update cannot turn a layout back on afterwards.
     /// </summary>
     IEnumerator OnRemoveSplashScreen()
     {
         yield return new WaitForSeconds(3);
-        OnDone = true;
+        splashRemoved = true;
         landScape.SetActive(false);
         portrat.SetActive(false);
     }
