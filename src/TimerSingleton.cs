@@ -98,7 +98,7 @@ public class TimerSingleton : MonoBehaviour {
 			// The stored value is DateTime.ToBinary text, so it must be parsed to a long before
 			// FromBinary.
 			DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString")));
-			setSeconds = (float)((TimeSpan)(currentDate - oldDate)).TotalSeconds;
+			setSeconds = (float)(currentDate - oldDate).TotalSeconds;
 		}
 		return setSeconds;
 	}
