@@ -12,7 +12,7 @@ using UnityEngine.Purchasing;
 /// </summary>
 public class TimerSingleton : MonoBehaviour {
     private static TimerSingleton _instance;
-	private TimeManager admultiplierStatus;
+	private TimeManager timeManager;
 	private MainGeneratorScript mainGen;
 	public double numOfflineErn;
 	public double offlineSeconds = 5;
@@ -111,7 +111,7 @@ public class TimerSingleton : MonoBehaviour {
 			currentDate = System.DateTime.Now;
 			DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString_"+ActiveScene)));
 			TimeSpan ElapsedTime = currentDate - oldDate;
-			float startImer = ES2.Load<float>("btnName_"+genName+"?tag=progressTime");
+			float cycleTime = ES2.Load<float>("btnName_"+genName+"?tag=progressTime");
 			float timeLeft = ES2.Load<float>("btnName_"+genName+"?tag=time_GenLeft");
 			// The remaining time is clamped at zero: 10 seconds left after 25 seconds away returns
 			// 0, not -15.
@@ -131,14 +131,14 @@ public class TimerSingleton : MonoBehaviour {
 			DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(ES2.Load<string>("sysString_"+ActiveScene)));
 			TimeSpan ElapsedTime = currentDate - oldDate;
 			int amT = Convert.ToInt32(ElapsedTime.TotalSeconds);
-			float  startImer = ES2.Load<float>("btnName_"+genName+"?tag=progressTime");
+			float  cycleTime = ES2.Load<float>("btnName_"+genName+"?tag=progressTime");
 			float timeLeft = ES2.Load<float>("btnName_"+genName+"?tag=time_GenLeft");
 			// When the unit finished while away, the full saved time left is returned, unlike
 			// getTimeLeft, which returns zero.
 			if(timeLeft<(float)ElapsedTime.TotalSeconds){
 									
-				float timesTep = (float)ElapsedTime.TotalSeconds/startImer;
-				float timeShowPer100 = (float)ElapsedTime.TotalSeconds%startImer;
+				float timesTep = (float)ElapsedTime.TotalSeconds/cycleTime;
+				float timeShowPer100 = (float)ElapsedTime.TotalSeconds%cycleTime;
 				
 				double genAmount = ES2.Load<double>("btnName_"+genName+"?tag=Amount");
 				
