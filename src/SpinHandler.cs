@@ -392,8 +392,7 @@ public class SpinHandler : MonoBehaviour
     {
         if (startSpinner)
         {
-            float r = Time.deltaTime;
-            timeEventHolder -= r;
+            timeEventHolder -= Time.deltaTime;
 
             // On expiry the zeros are saved first, so a restart does not bring the multiplier
             // back.
