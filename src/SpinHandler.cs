@@ -181,20 +181,20 @@ public class SpinHandler : MonoBehaviour
     /// </summary>
     void CalculateTime()
     {
-        string activeSceng = GameObject.Find("GameTimer").GetComponent<TimerSingleton>().ActiveScene;
+        string activeScene = GameObject.Find("GameTimer").GetComponent<TimerSingleton>().ActiveScene;
 
         // Runs only when both the saved multiplier time and the timestamp exist; otherwise the
         // countdown is left unchanged.
-        if (ES2.Exists("SpinMultiplierTime" + Application.loadedLevelName) && ES2.Exists("sysString_" + activeSceng))
+        if (ES2.Exists("SpinMultiplierTime" + Application.loadedLevelName) && ES2.Exists("sysString_" + activeScene))
         {
             currentDate = System.DateTime.Now;
             long temp = 0;
 
-            if (ES2.Exists("sysString_" + activeSceng))
+            if (ES2.Exists("sysString_" + activeScene))
             {
 
                // The timestamp is stored as a string of DateTime.ToBinary output.
-               temp = Convert.ToInt64(ES2.Load<string>("sysString_" + activeSceng));
+               temp = Convert.ToInt64(ES2.Load<string>("sysString_" + activeScene));
 
             }
 
