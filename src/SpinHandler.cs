@@ -282,12 +282,12 @@ public class SpinHandler : MonoBehaviour
     /// </summary>
     void OnWatchAndSpin(IMessage rMessage)
     {
-        int num = UnityEngine.Random.Range(0, wheelObj[0].transform.childCount);
+        int slot = UnityEngine.Random.Range(0, wheelObj[0].transform.childCount);
         for (int y = 0; y < wheelObj.Length; y++)
         {
-            wheelObj[y].transform.DOLocalRotate(new Vector3(0, 0, 1080 + num * 360f / wheelObj[y].transform.childCount), 3f, RotateMode.FastBeyond360);
+            wheelObj[y].transform.DOLocalRotate(new Vector3(0, 0, 1080 + slot * 360f / wheelObj[y].transform.childCount), 3f, RotateMode.FastBeyond360);
         }
-        MessageDispatcher.SendMessage(this, "OnSpinnerGiveReward", num, 3f);
+        MessageDispatcher.SendMessage(this, "OnSpinnerGiveReward", slot, 3f);
     }
 
     /// <summary>
@@ -311,19 +311,19 @@ public class SpinHandler : MonoBehaviour
     /// </summary>
     void OnSpinnerGiveReward (IMessage rMessage)
     {
-        int num = (int) rMessage.Data;
-        if (Rewards[num] == "Multiplier")
+        int slot = (int) rMessage.Data;
+        if (Rewards[slot] == "Multiplier")
         {
             // A new multiplier replaces any running one and restarts its timer from givetimeEvent,
             // without adding to it.
-            TotalMultiplier = giveRewards[num];
+            TotalMultiplier = giveRewards[slot];
 
             ES2.Save<double>(TotalMultiplier, "SpinMultiplier" + Application.loadedLevelName);
 
             OnUpdateMultiplierText();
 
 
-            timeEventHolder = givetimeEvent[num];
+            timeEventHolder = givetimeEvent[slot];
 
             ES2.Save<float>(timeEventHolder, "SpinMultiplierTime" + Application.loadedLevelName);
 
@@ -338,35 +338,35 @@ public class SpinHandler : MonoBehaviour
                 SpinWheelPanel[a].transform.GetChild(7).gameObject.SetActive(false);
             }
 
-            MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:x"+giveRewards[num]+ " Multiplier", 0);
+            MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:x"+giveRewards[slot]+ " Multiplier", 0);
         }
-        else if (Rewards[num] == "Cash")
+        else if (Rewards[slot] == "Cash")
         {
             
         }
-        else if (Rewards[num] == "Chips" || Rewards[num] == "TimeWarp")
+        else if (Rewards[slot] == "Chips" || Rewards[slot] == "TimeWarp")
         {
 
             Sprite tempSprite = rewardIcons[1];
             string tempString = "";
 
-            if (Rewards[num] == "Chips")
+            if (Rewards[slot] == "Chips")
             {
                 tempSprite = rewardIcons[1];
-                tempString = giveRewards[num].ToString() + " Gold";
+                tempString = giveRewards[slot].ToString() + " Gold";
                 // Gold goes out by message; time-warp hours go to the shop's OnDealsTimeWarpInHour
                 // handler, which must be listening.
-                MessageDispatcher.SendMessage(this, "OnIncrementGold", giveRewards[num], 0);
+                MessageDispatcher.SendMessage(this, "OnIncrementGold", giveRewards[slot], 0);
 
-                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:"+giveRewards[num]+" Gold", 0);
+                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:"+giveRewards[slot]+" Gold", 0);
             }
-            else if (Rewards[num] == "TimeWarp")
+            else if (Rewards[slot] == "TimeWarp")
             {
                 tempSprite = rewardIcons[2];
-                tempString = giveRewards[num].ToString() + " Hours Time-Warp";
-                MessageDispatcher.SendMessage(this, "OnDealsTimeWarpInHour", (int)giveRewards[num], 0);
+                tempString = giveRewards[slot].ToString() + " Hours Time-Warp";
+                MessageDispatcher.SendMessage(this, "OnDealsTimeWarpInHour", (int)giveRewards[slot], 0);
 
-                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:"+giveRewards[num]+" Hours Time-Warp", 0);
+                MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:"+giveRewards[slot]+" Hours Time-Warp", 0);
             }
 
             for (int a = 0; a < SpinWheelPanel.Length; a++)
