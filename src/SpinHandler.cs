@@ -347,13 +347,13 @@ public class SpinHandler : MonoBehaviour
         else if (Rewards[slot] == "Chips" || Rewards[slot] == "TimeWarp")
         {
 
-            Sprite tempSprite = rewardIcons[1];
-            string tempString = "";
+            Sprite rewardIcon = rewardIcons[1];
+            string rewardText = "";
 
             if (Rewards[slot] == "Chips")
             {
-                tempSprite = rewardIcons[1];
-                tempString = giveRewards[slot].ToString() + " Gold";
+                rewardIcon = rewardIcons[1];
+                rewardText = giveRewards[slot].ToString() + " Gold";
                 // Gold goes out by message; time-warp hours go to the shop's OnDealsTimeWarpInHour
                 // handler, which must be listening.
                 MessageDispatcher.SendMessage(this, "OnIncrementGold", giveRewards[slot], 0);
@@ -362,8 +362,8 @@ public class SpinHandler : MonoBehaviour
             }
             else if (Rewards[slot] == "TimeWarp")
             {
-                tempSprite = rewardIcons[2];
-                tempString = giveRewards[slot].ToString() + " Hours Time-Warp";
+                rewardIcon = rewardIcons[2];
+                rewardText = giveRewards[slot].ToString() + " Hours Time-Warp";
                 MessageDispatcher.SendMessage(this, "OnDealsTimeWarpInHour", (int)giveRewards[slot], 0);
 
                 MessageDispatcher.SendMessage(this, "OnGA_Report", "Spinner:"+giveRewards[slot]+" Hours Time-Warp", 0);
@@ -374,8 +374,8 @@ public class SpinHandler : MonoBehaviour
                 SpinWheelPanel[a].SetActive(true);
                 SpinWheelPanel[a].transform.GetChild(6).gameObject.SetActive(false);
                 SpinWheelPanel[a].transform.GetChild(7).gameObject.SetActive(true);
-                SpinWheelPanel[a].transform.GetChild(7).Find("RewardIcon").GetComponent<Image>().sprite = tempSprite;
-                SpinWheelPanel[a].transform.GetChild(7).Find("RewardText").GetComponent<TextMeshProUGUI>().text = tempString;
+                SpinWheelPanel[a].transform.GetChild(7).Find("RewardIcon").GetComponent<Image>().sprite = rewardIcon;
+                SpinWheelPanel[a].transform.GetChild(7).Find("RewardText").GetComponent<TextMeshProUGUI>().text = rewardText;
             }
         }
 
