@@ -194,8 +194,7 @@ public class RateReviewScript : MonoBehaviour {
 	{
 		if (OnStartTime ) {
 			if (checkifhasManagerRunning()) {
-				float deltaTimeT = Time.deltaTime;
-				timeShowup -= deltaTimeT;
+				timeShowup -= Time.deltaTime;
 				// The countdown runs only while a manager generator is active and that tutorial
 				// step is done.
 				if (timeShowup < 0) {
