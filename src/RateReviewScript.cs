@@ -88,10 +88,10 @@ public class RateReviewScript : MonoBehaviour {
 			numHours = 12*2;
 		}
 		double rewardInMoney = OnTimeWarpHours (numHours);
-		MoneyManager Mng = GameObject.Find ("Managers/MoneyManager").GetComponent<MoneyManager>();
+		MoneyManager moneyManager = GameObject.Find ("Managers/MoneyManager").GetComponent<MoneyManager>();
 		for (int a =0; a<rateReviewObjReward.Length; a++) {
 			rateReviewObjReward[a].SetActive(true);
-			rateReviewObjReward[a].transform.GetChild(1).Find("Message"). GetComponent<TextMeshProUGUI>().text = "Thank you for rating our GAME! You get <color=#FF4F00FF>$" + Mng.GEtNumberNoDecimal(rewardInMoney) + "</color> from " + numHours + " hours Time-warp.";
+			rateReviewObjReward[a].transform.GetChild(1).Find("Message"). GetComponent<TextMeshProUGUI>().text = "Thank you for rating our GAME! You get <color=#FF4F00FF>$" + moneyManager.GEtNumberNoDecimal(rewardInMoney) + "</color> from " + numHours + " hours Time-warp.";
 		}
 		MessageDispatcher.SendMessage(this, "OnIncrementMoney", rewardInMoney, 0.0f);
 		MessageDispatcher.SendMessage(this, "OnGA_Report", "Rating_v3:GiveReward_v3" , 0);
@@ -110,8 +110,8 @@ public class RateReviewScript : MonoBehaviour {
 				float time = generatorsObj[numObj].tempTime;
 				// Earnings per second times 3600 gives an hourly rate. Example: 100 per 5 s cycle
 				// = 72000 per hour, so 12 hours gives 864000. A zero tempTime gives infinity.
-				double item = (((oneCycleEarning / time) * 60) * 60) ;
-				rewardInMoney += item * timeWarpHours;
+				double hourlyEarning = (((oneCycleEarning / time) * 60) * 60) ;
+				rewardInMoney += hourlyEarning * timeWarpHours;
 			}
 		}
 		return rewardInMoney;
