@@ -118,23 +118,23 @@ public class RateReviewScript : MonoBehaviour {
 	}
 	bool checkifhasManagerRunning()
 	{
-		bool checkIf = false;
-		bool holder = false;
+		bool managerRunning = false;
+		bool tutorialStepDone = false;
 		if (ES2.Exists("TotalTutorial")) {
 			// Needs at least four saved elements, or indexing throws.
-			holder = ES2.LoadArray<bool>( "TotalTutorial")[3];
-			if (holder) {
-				holder = true;
+			tutorialStepDone = ES2.LoadArray<bool>( "TotalTutorial")[3];
+			if (tutorialStepDone) {
+				tutorialStepDone = true;
 			}
 		}
 		for (int i = 0; i < generatorsObj.Length; i ++) {	
-			if (generatorsObj [i].hasManagerGen && generatorsObj [i].isActiveGen && holder) {
-				checkIf = true;
+			if (generatorsObj [i].hasManagerGen && generatorsObj [i].isActiveGen && tutorialStepDone) {
+				managerRunning = true;
 				break;
 			}
 
 		}
-		return checkIf;
+		return managerRunning;
 	}
 	void OnShowPopup()
 	{
