@@ -214,13 +214,13 @@ public class RateReviewScript : MonoBehaviour {
 		if (ES2.Exists ("RateReviewSetTime") ) {
 			OnStartTime = false;
 			currentDate = System.DateTime.Now;
-			long temp = 0;
+			long leftAtBinary = 0;
 			if (ES2.Exists("RateReviewTimeLeftOffline")) {
-				temp = Convert.ToInt64 (ES2.Load<string> ("RateReviewTimeLeftOffline"));		
+				leftAtBinary = Convert.ToInt64 (ES2.Load<string> ("RateReviewTimeLeftOffline"));		
 			}
 			// Missing timestamp gives binary 0 (year 1), so the huge gap makes the popup due at
 			// once.
-			DateTime oldDate = DateTime.FromBinary (temp);
+			DateTime oldDate = DateTime.FromBinary (leftAtBinary);
 			TimeSpan difference = currentDate.Subtract (oldDate);
 			var secondDiff = Convert.ToInt64 (difference.TotalSeconds);
 			

@@ -188,17 +188,17 @@ public class SpinHandler : MonoBehaviour
         if (ES2.Exists("SpinMultiplierTime" + Application.loadedLevelName) && ES2.Exists("sysString_" + activeScene))
         {
             currentDate = System.DateTime.Now;
-            long temp = 0;
+            long leftAtBinary = 0;
 
             if (ES2.Exists("sysString_" + activeScene))
             {
 
                // The timestamp is stored as a string of DateTime.ToBinary output.
-               temp = Convert.ToInt64(ES2.Load<string>("sysString_" + activeScene));
+               leftAtBinary = Convert.ToInt64(ES2.Load<string>("sysString_" + activeScene));
 
             }
 
-            DateTime oldDate = DateTime.FromBinary(temp);
+            DateTime oldDate = DateTime.FromBinary(leftAtBinary);
 
             TimeSpan difference = currentDate.Subtract(oldDate);
 
