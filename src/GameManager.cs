@@ -350,12 +350,12 @@ public class GameManager : MonoBehaviour {
 	{
 		// The data is expected as a double array: index 0 is the offline money and index 1 is the
 		// elapsed seconds.
-		double[] dataMessade = (double[]) rMessage.Data;
-		OfflineNum = dataMessade [0];
+		double[] offlineData = (double[]) rMessage.Data;
+		OfflineNum = offlineData [0];
 
 		TimeSpan elapsedTime;
 
-		elapsedTime = TimeSpan.FromSeconds (dataMessade[1]);
+		elapsedTime = TimeSpan.FromSeconds (offlineData[1]);
 		GameScreens [2].SetActive (true);
 		// Hours come from TotalHours, so they do not wrap at 24. For example, 90061 seconds
 		// displays as 25:01:01.
