@@ -53,8 +53,8 @@ public class GameManager : MonoBehaviour {
 	bool landscapecheck;
 	bool StartApp;
 	double OfflineNum;
-	int numUpG;
-	bool bolUpg;
+	int lastTabCode;
+	bool tabCodeMatches;
 	int oldScreen;
 	// Use this for initialization
 	void Start () {
@@ -289,7 +289,7 @@ public class GameManager : MonoBehaviour {
 			} else if (dataNum == 13) {
 				OnSwitchScreen (2);
 			}
-			numUpG = dataNum;
+			lastTabCode = dataNum;
 			dataNum = 0;
 		}
 		menuMainCircle.SetActive (true);
@@ -302,13 +302,13 @@ public class GameManager : MonoBehaviour {
 		// For codes 11 to 13, circle 0 clears only when the code matches the last tab code that
 		// lit it. For example, if 12 lit it, then 11 leaves it on.
 		if (dataNum == 11 || dataNum == 12 || dataNum == 13) {
-			if (numUpG == dataNum) {
-				bolUpg = true;
+			if (lastTabCode == dataNum) {
+				tabCodeMatches = true;
 				dataNum = 0;
 			} else {
-				bolUpg = false;
+				tabCodeMatches = false;
 			}
-			if (bolUpg) {
+			if (tabCodeMatches) {
 				menucircle[0].SetActive (false);
 				menucirclePort [0].SetActive (false);
 			} else {
