@@ -80,7 +80,7 @@ public class FpNotificationSCript : MonoBehaviour {
 		
 		float timerM = float.Parse(mssg[1]);
 		
-		NotificationParams Businesss = new NotificationParams
+		NotificationParams notification = new NotificationParams
 		{
 			Id = UnityEngine.Random.Range(0, int.MaxValue),
 			Delay = TimeSpan.FromSeconds(timerM),
@@ -94,7 +94,7 @@ public class FpNotificationSCript : MonoBehaviour {
 			SmallIconColor = new Color(0, 0.5f, 0),
 			LargeIcon = "app_icon"
 		};
-		NotificationManager.SendCustom(Businesss);
+		NotificationManager.SendCustom(notification);
 	}
 	void OnInitNotification(IMessage rMessage)
 	{
@@ -227,7 +227,7 @@ public class FpNotificationSCript : MonoBehaviour {
 				NotifyCheck = true;
 			}
 			if (NotifyCheck) {
-				NotificationParams IconNotify = new NotificationParams
+				NotificationParams notification = new NotificationParams
 				{
 					Id = i,
 					Delay = TimeSpan.FromSeconds(timerM),
@@ -241,7 +241,7 @@ public class FpNotificationSCript : MonoBehaviour {
 					SmallIconColor = new Color(0, 0.5f, 0),
 					LargeIcon = "app_icon"
 				};
-				NotificationManager.SendCustom(IconNotify); 
+				NotificationManager.SendCustom(notification); 
 			}
 		}
 	}
