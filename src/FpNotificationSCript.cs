@@ -138,15 +138,15 @@ public class FpNotificationSCript : MonoBehaviour {
 			} else if ( i == 6 ){ // starterpack
 				if (Application.loadedLevelName == "MainScene"){
 					if(GameObject.Find("StarterPackManager")){
-						float sP = GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().timeEventHolder;
-						if (sP > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
+						float packTimeLeft = GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().timeEventHolder;
+						if (packTimeLeft > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
 							// Fires 3 hours (10800 s) before the starter pack ends. If fewer
 							// remain, the slot is skipped.
-							timerM = sP - (60 * 60 *3);
+							timerM = packTimeLeft - (60 * 60 *3);
 							NotifyCheck = true;
 							if (timerM < 0) {
 								Debug.Log ("less 0 3hrs");
-								timerM = sP;
+								timerM = packTimeLeft;
 								NotifyCheck = false;
 							}
 						} else {
@@ -159,13 +159,13 @@ public class FpNotificationSCript : MonoBehaviour {
 				// No scene check here, unlike slot 6. If StarterPackManager is missing,
 				// NotifyCheck stays false.
 				if(GameObject.Find("StarterPackManager")){
-					float sP = GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().timeEventHolder;
-					if (sP > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
-						timerM = sP - (60 * 60 *24);
+					float packTimeLeft = GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().timeEventHolder;
+					if (packTimeLeft > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
+						timerM = packTimeLeft - (60 * 60 *24);
 						NotifyCheck = true;
 						if (timerM < 0) {
 							Debug.Log ("less 0 24hrs");
-							timerM = sP;
+							timerM = packTimeLeft;
 							NotifyCheck = false;
 						}
 					} else {
