@@ -78,12 +78,12 @@ public class FpNotificationSCript : MonoBehaviour {
 
 		string msgText = mssg[0];
 		
-		float timerM = float.Parse(mssg[1]);
+		float delaySeconds = float.Parse(mssg[1]);
 		
 		NotificationParams notification = new NotificationParams
 		{
 			Id = UnityEngine.Random.Range(0, int.MaxValue),
-			Delay = TimeSpan.FromSeconds(timerM),
+			Delay = TimeSpan.FromSeconds(delaySeconds),
 			Title = Application.productName.ToString(),
 			Message = msgText,
 			Ticker = "Ticker",
@@ -116,21 +116,21 @@ public class FpNotificationSCript : MonoBehaviour {
 		{
 			bool NotifyCheck = false;
 			string notifythis = ShowPopupNotificationMessage[i];
-			float timerM = ScheduleNotificationTime[i];
+			float delaySeconds = ScheduleNotificationTime[i];
 			string titlename = Application.productName.ToString();
 			// Slots 2 and 5 fire only while the ad multiplier runs, at its end and 4 hours (14400
 			// s) after it.
 			if (i == 2) {
 				if (Application.loadedLevelName == "MainScene"){
 					if (GameObject.Find("TimeManager").GetComponent<TimeManager>().adMultiplierStatus) {
-						timerM = GameObject.Find("TimeManager").GetComponent<TimeManager>().adTimerHolder;
+						delaySeconds = GameObject.Find("TimeManager").GetComponent<TimeManager>().adTimerHolder;
 						NotifyCheck = true;
 					}
 				}
 			} else if (i==5) {
 				if (Application.loadedLevelName == "MainScene"){
 					if (GameObject.Find("TimeManager").GetComponent<TimeManager>().adMultiplierStatus) {
-						timerM = GameObject.Find("TimeManager").GetComponent<TimeManager>().adTimerHolder + 60 * 60 *4;
+						delaySeconds = GameObject.Find("TimeManager").GetComponent<TimeManager>().adTimerHolder + 60 * 60 *4;
 						NotifyCheck = true;
 					}
 				}
@@ -142,11 +142,11 @@ public class FpNotificationSCript : MonoBehaviour {
 						if (packTimeLeft > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
 							// Fires 3 hours (10800 s) before the starter pack ends. If fewer
 							// remain, the slot is skipped.
-							timerM = packTimeLeft - (60 * 60 *3);
+							delaySeconds = packTimeLeft - (60 * 60 *3);
 							NotifyCheck = true;
-							if (timerM < 0) {
+							if (delaySeconds < 0) {
 								Debug.Log ("less 0 3hrs");
-								timerM = packTimeLeft;
+								delaySeconds = packTimeLeft;
 								NotifyCheck = false;
 							}
 						} else {
@@ -161,11 +161,11 @@ public class FpNotificationSCript : MonoBehaviour {
 				if(GameObject.Find("StarterPackManager")){
 					float packTimeLeft = GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().timeEventHolder;
 					if (packTimeLeft > 0f && GameObject.Find("StarterPackManager").GetComponent<StartPackScript>().startEventTime) {
-						timerM = packTimeLeft - (60 * 60 *24);
+						delaySeconds = packTimeLeft - (60 * 60 *24);
 						NotifyCheck = true;
-						if (timerM < 0) {
+						if (delaySeconds < 0) {
 							Debug.Log ("less 0 24hrs");
-							timerM = packTimeLeft;
+							delaySeconds = packTimeLeft;
 							NotifyCheck = false;
 						}
 					} else {
@@ -177,9 +177,9 @@ public class FpNotificationSCript : MonoBehaviour {
 			else if (i == 8) { // exploration 
 				if(GameObject.Find("Exploration")  ){
 					if(GameObject.Find("Exploration").GetComponent<ExplorationScriptNew>().OnStartTime){
-						timerM = GameObject.Find("Exploration").GetComponent<ExplorationScriptNew>().timeShowup;
+						delaySeconds = GameObject.Find("Exploration").GetComponent<ExplorationScriptNew>().timeShowup;
 						titlename = "Sensei's Journey Finished!";
-						Debug.Log(titlename + " Set Notification  " + timerM);
+						Debug.Log(titlename + " Set Notification  " + delaySeconds);
 						NotifyCheck = true;
 					}
 				}
@@ -211,7 +211,7 @@ public class FpNotificationSCript : MonoBehaviour {
 								}
 								float calc = ((daysLeftTGo - 1)* 24*60*60);
 								float timeLeftInDay= (float)(currentDate.AddDays(1).Date - currentDate).TotalSeconds;
-								timerM = ( calc + timeLeftInDay);
+								delaySeconds = ( calc + timeLeftInDay);
 								NotifyCheck = true;
 								break;
 							}
@@ -230,7 +230,7 @@ public class FpNotificationSCript : MonoBehaviour {
 				NotificationParams notification = new NotificationParams
 				{
 					Id = i,
-					Delay = TimeSpan.FromSeconds(timerM),
+					Delay = TimeSpan.FromSeconds(delaySeconds),
 					Title = titlename,
 					Message =notifythis,
 					Ticker = "Ticker",
