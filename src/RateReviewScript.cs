@@ -88,10 +88,10 @@ public class RateReviewScript : MonoBehaviour {
 			numHours = 12*2;
 		}
 		double rewardInMoney = OnTimeWarpHours (numHours);
-		MoneyManager Mng = GameObject.Find ("Managers/MoneyManager").GetComponent<MoneyManager>();
+		MoneyManager moneyManager = GameObject.Find ("Managers/MoneyManager").GetComponent<MoneyManager>();
 		for (int a =0; a<rateReviewObjReward.Length; a++) {
 			rateReviewObjReward[a].SetActive(true);
-			rateReviewObjReward[a].transform.GetChild(1).Find("Message"). GetComponent<TextMeshProUGUI>().text = "Thank you for rating our GAME! You get <color=#FF4F00FF>$" + Mng.GEtNumberNoDecimal(rewardInMoney) + "</color> from " + numHours + " hours Time-warp.";
+			rateReviewObjReward[a].transform.GetChild(1).Find("Message"). GetComponent<TextMeshProUGUI>().text = "Thank you for rating our GAME! You get <color=#FF4F00FF>$" + moneyManager.GEtNumberNoDecimal(rewardInMoney) + "</color> from " + numHours + " hours Time-warp.";
 		}
 		MessageDispatcher.SendMessage(this, "OnIncrementMoney", rewardInMoney, 0.0f);
 		MessageDispatcher.SendMessage(this, "OnGA_Report", "Rating_v3:GiveReward_v3" , 0);
@@ -110,31 +110,31 @@ public class RateReviewScript : MonoBehaviour {
 				float time = generatorsObj[numObj].tempTime;
 				// Earnings per second times 3600 gives an hourly rate. Example: 100 per 5 s cycle
 				// = 72000 per hour, so 12 hours gives 864000. A zero tempTime gives infinity.
-				double item = (((oneCycleEarning / time) * 60) * 60) ;
-				rewardInMoney += item * timeWarpHours;
+				double hourlyEarning = (((oneCycleEarning / time) * 60) * 60) ;
+				rewardInMoney += hourlyEarning * timeWarpHours;
 			}
 		}
 		return rewardInMoney;
 	}
 	bool checkifhasManagerRunning()
 	{
-		bool checkIf = false;
-		bool holder = false;
+		bool managerRunning = false;
+		bool tutorialStepDone = false;
 		if (ES2.Exists("TotalTutorial")) {
 			// Needs at least four saved elements, or indexing throws.
-			holder = ES2.LoadArray<bool>( "TotalTutorial")[3];
-			if (holder) {
-				holder = true;
+			tutorialStepDone = ES2.LoadArray<bool>( "TotalTutorial")[3];
+			if (tutorialStepDone) {
+				tutorialStepDone = true;
 			}
 		}
 		for (int i = 0; i < generatorsObj.Length; i ++) {	
-			if (generatorsObj [i].hasManagerGen && generatorsObj [i].isActiveGen && holder) {
-				checkIf = true;
+			if (generatorsObj [i].hasManagerGen && generatorsObj [i].isActiveGen && tutorialStepDone) {
+				managerRunning = true;
 				break;
 			}
 
 		}
-		return checkIf;
+		return managerRunning;
 	}
 	void OnShowPopup()
 	{
@@ -194,8 +194,7 @@ public class RateReviewScript : MonoBehaviour {
 	{
 		if (OnStartTime ) {
 			if (checkifhasManagerRunning()) {
-				float deltaTimeT = Time.deltaTime;
-				timeShowup -= deltaTimeT;
+				timeShowup -= Time.deltaTime;
 				// The countdown runs only while a manager generator is active and that tutorial
 				// step is done.
 				if (timeShowup < 0) {
@@ -215,13 +214,13 @@ public class RateReviewScript : MonoBehaviour {
 		if (ES2.Exists ("RateReviewSetTime") ) {
 			OnStartTime = false;
 			currentDate = System.DateTime.Now;
-			long temp = 0;
+			long leftAtBinary = 0;
 			if (ES2.Exists("RateReviewTimeLeftOffline")) {
-				temp = Convert.ToInt64 (ES2.Load<string> ("RateReviewTimeLeftOffline"));		
+				leftAtBinary = Convert.ToInt64 (ES2.Load<string> ("RateReviewTimeLeftOffline"));		
 			}
 			// Missing timestamp gives binary 0 (year 1), so the huge gap makes the popup due at
 			// once.
-			DateTime oldDate = DateTime.FromBinary (temp);
+			DateTime oldDate = DateTime.FromBinary (leftAtBinary);
 			TimeSpan difference = currentDate.Subtract (oldDate);
 			var secondDiff = Convert.ToInt64 (difference.TotalSeconds);
 			

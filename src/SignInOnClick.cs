@@ -20,9 +20,9 @@ public class SignInOnClick : MonoBehaviour {
 	public float TimeToLoginAgain = 10.0f;
 	private float TimeToLoginAgainTemp;
 	public bool OnStartTime;
-	private bool OnGotoScene;
+	private bool sceneLoadStarted;
 	int numLoginAttemp;
-	bool flagSign;
+	bool nextSceneCalled;
 
 	void OnEnable ()	
 	{
@@ -33,8 +33,7 @@ public class SignInOnClick : MonoBehaviour {
 		// A retry timer: when OnStartTime is set after a failure, another attempt runs once
 		// TimeToLoginAgain seconds have counted down.
 		if (OnStartTime) {
-			float deltaTimeT = Time.deltaTime;
-			TimeToLoginAgain -= deltaTimeT;
+			TimeToLoginAgain -= Time.deltaTime;
 			if (TimeToLoginAgain < 0) {
 				OnStartTime  = false;
 				// The original interval is restored so each retry waits the full period again.
@@ -194,18 +193,18 @@ public class SignInOnClick : MonoBehaviour {
 
 	void OnStartLoadScene ()
 	{
-		// OnGotoScene guards against several success and failure paths each starting a scene load.
-		if (!OnGotoScene) {
-			OnGotoScene = true;
+		// sceneLoadStarted guards against several success and failure paths each starting a scene load.
+		if (!sceneLoadStarted) {
+			sceneLoadStarted = true;
 			StartCoroutine(OnDelayEnterScene());
 		}
 	}
 	IEnumerator OnDelayEnterScene()
 	{
 		yield return new WaitForSeconds (3.0f);
-		if (!flagSign) {
+		if (!nextSceneCalled) {
 			GameObject.Find("Main Camera").GetComponent<SplashScript>().OnStartLoadNextScene();
-			flagSign = true;
+			nextSceneCalled = true;
 		}
 	}
 
