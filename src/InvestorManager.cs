@@ -83,14 +83,14 @@ public class InvestorManager : MonoBehaviour
 		this.lifeTimeEarnings = this.MoneyManagerObj.lifeTimeEarnings;
 		// Investors earned so far = 150 * sqrt(lifetime earnings / 10^15), minus those already
 		// claimed. For example, 4e15 lifetime earnings gives 150 * 2 = 300 before the subtraction.
-		double num = 150.0 * Math.Sqrt(this.lifeTimeEarnings / Math.Pow(10.0, 15.0)) - this.totalclaimAngle;
-		if (num <= 0.0)
+		double unclaimed = 150.0 * Math.Sqrt(this.lifeTimeEarnings / Math.Pow(10.0, 15.0)) - this.totalclaimAngle;
+		if (unclaimed <= 0.0)
 		{
 			this.numAngelInvestor = 0.0;
 		}
 		else
 		{
-			this.numAngelInvestor = Math.Floor(num);
+			this.numAngelInvestor = Math.Floor(unclaimed);
 		}
 		this.TotalAngelToClaimText.text = this.MoneyManagerObj.GetStringForValueTemp(this.numAngelInvestor);
 		this.TotalAngelToClaimTextPort.text = this.MoneyManagerObj.GetStringForValueTemp(this.numAngelInvestor);
@@ -157,24 +157,24 @@ public class InvestorManager : MonoBehaviour
 
 	private void OnIncrementAngel(IMessage rMessage)
 	{
-		double num = (double)rMessage.Data;
+		double amount = (double)rMessage.Data;
 		if (ES2.Exists("TotalAngelClaim_" + this.nameWorld))
 		{
-			this.totalclaimAngle = ES2.Load<double>("TotalAngelClaim_" + this.nameWorld) + num;
+			this.totalclaimAngle = ES2.Load<double>("TotalAngelClaim_" + this.nameWorld) + amount;
 		}
 		else
 		{
-			this.totalclaimAngle = num;
+			this.totalclaimAngle = amount;
 		}
 		ES2.Save<double>(this.totalclaimAngle, "TotalAngelClaim_" + this.nameWorld);
-		this.TotalAngel += num;
+		this.TotalAngel += amount;
 		ES2.Save<double>(this.TotalAngel, "TotalAngel_" + this.MoneyManagerObj.worldName);
 	}
 
 	private void OnDicrementAngel(IMessage rMessage)
 	{
-		double num = (double)rMessage.Data;
-		this.TotalAngel -= num;
+		double amount = (double)rMessage.Data;
+		this.TotalAngel -= amount;
 		if (this.TotalAngel <= 0.0)
 		{
 			this.TotalAngel = 0.0;
@@ -182,7 +182,7 @@ public class InvestorManager : MonoBehaviour
 		ES2.Save<double>(this.TotalAngel, "TotalAngel_" + this.MoneyManagerObj.worldName);
 		// Counts the full requested amount as sacrificed, even when TotalAngel was clamped at
 		// zero.
-		this.TotalAngelSacrifice = num + this.TotalAngelSacrifice;
+		this.TotalAngelSacrifice = amount + this.TotalAngelSacrifice;
 		ES2.Save<double>(this.TotalAngelSacrifice, "TotalAngelSacrifice_" + this.MoneyManagerObj.worldName);
 	}
 
@@ -210,16 +210,16 @@ public class InvestorManager : MonoBehaviour
 		this.seasonEarnings = this.MoneyManagerObj.seasonEarnings;
 		this.lifeTimeEarnings = this.MoneyManagerObj.lifeTimeEarnings;
 		this.TotalAngelSacrifice = ES2.Load<double>("TotalAngelSacrifice_" + this.MoneyManagerObj.worldName);
-		double num = 150.0 * Math.Sqrt(this.lifeTimeEarnings / Math.Pow(10.0, 15.0)) - this.totalclaimAngle;
-		// The count only increases here: num is already net of the claimed total. A smaller
+		double unclaimed = 150.0 * Math.Sqrt(this.lifeTimeEarnings / Math.Pow(10.0, 15.0)) - this.totalclaimAngle;
+		// The count only increases here: unclaimed is already net of the claimed total. A smaller
 		// recalculated value leaves the old count on display.
-		if (Math.Floor(num) <= 0.0)
+		if (Math.Floor(unclaimed) <= 0.0)
 		{
 			this.numAngelInvestor = 0.0;
 		}
-		else if (Math.Floor(num) > this.numAngelInvestor)
+		else if (Math.Floor(unclaimed) > this.numAngelInvestor)
 		{
-			this.numAngelInvestor = Math.Floor(num);
+			this.numAngelInvestor = Math.Floor(unclaimed);
 			MessageDispatcher.SendMessage(this, "OnTriggerMenuNotifyOn", 2, 0f);
 		}
 		this.TotalAngelToClaimText.text = this.MoneyManagerObj.GetStringForValueTemp(this.numAngelInvestor);
@@ -260,18 +260,18 @@ public class InvestorManager : MonoBehaviour
 			this.OnCloseClaimPopup();
 			bool noReset = this.noresetClaim;
 			this.OnCloseClaimWithChipsPopup();
-			double num;
-			// Subtracts sacrificed investors only while some remain; num2 is the floored total
+			double investorTotal;
+			// Subtracts sacrificed investors only while some remain; angelBonus is the floored total
 			// times the per-investor percentage, for example 300 investors at 2% gives 6.0.
 			if (this.TotalAngel <= 0.0)
 			{
-				num = this.numAngelInvestor + this.TotalAngel;
+				investorTotal = this.numAngelInvestor + this.TotalAngel;
 			}
 			else
 			{
-				num = this.numAngelInvestor + this.TotalAngel - this.TotalAngelSacrifice;
+				investorTotal = this.numAngelInvestor + this.TotalAngel - this.TotalAngelSacrifice;
 			}
-			double num2 = Math.Floor(num) * (this.numAngelInvestorEffectiveness / 100.0);
+			double angelBonus = Math.Floor(investorTotal) * (this.numAngelInvestorEffectiveness / 100.0);
 			ES2.Save<int>(0, "TotalUpgrades" + this.nameWorld);
 			ES2.Save<int>(0, "TotalAngelUnlock" + this.nameWorld);
 			// Sent before numAngelInvestor is zeroed, so the handler gets the count being claimed.
@@ -285,7 +285,7 @@ public class InvestorManager : MonoBehaviour
 			// noresetGoldAmount.
 			if (!noReset)
 			{
-				MessageDispatcher.SendMessage(this, "OnResetAllGenerator", num2, 0f);
+				MessageDispatcher.SendMessage(this, "OnResetAllGenerator", angelBonus, 0f);
 				MessageDispatcher.SendMessage(this, "OnResetAllDataAngle", 0, 0f);
 				MessageDispatcher.SendMessage(this, "OnResetAllData", 0, 0f);
 				MessageDispatcher.SendMessage(this, "OnRestMenuTriggers", 0, 0f);
