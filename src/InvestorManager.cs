@@ -206,7 +206,6 @@ public class InvestorManager : MonoBehaviour
 
 	private void OnCheckInvestors(IMessage rMessage)
 	{
-		double arg = (double)rMessage.Data;
 		this.seasonEarnings = this.MoneyManagerObj.seasonEarnings;
 		this.lifeTimeEarnings = this.MoneyManagerObj.lifeTimeEarnings;
 		this.TotalAngelSacrifice = ES2.Load<double>("TotalAngelSacrifice_" + this.MoneyManagerObj.worldName);
@@ -240,8 +239,7 @@ public class InvestorManager : MonoBehaviour
 			this.TotalAngel = 1.0;
 		}
 		// Adds ten times the current total, treating zero as one, so the first call adds 10.
-		double arg = this.TotalAngel * 10.0;
-		MessageDispatcher.SendMessage(this, "OnIncrementAngel", arg, 0f);
+		MessageDispatcher.SendMessage(this, "OnIncrementAngel", this.TotalAngel * 10.0, 0f);
 	}
 
 	public void OnClaimInvestors()
@@ -325,8 +323,7 @@ public class InvestorManager : MonoBehaviour
 		// Compares against a fixed 20 gold, not the amount in the message.
 		if (this.MoneyManagerObj.TotalGold >= 20.0)
 		{
-			double num = (double)rMessage.Data;
-			this.noresetGoldAmount = num;
+			this.noresetGoldAmount = (double)rMessage.Data;
 			// Must be set after the popup opens and before "yes" is chosen. Closing the popup
 			// clears it, so the next claim resets progress.
 			this.noresetClaim = true;
