@@ -243,9 +243,9 @@ public class TimeManager : MonoBehaviour
 	private void OnUpdateAdMultiplier()
 	{
 
-		string _solver = "bonuses";
-		string _solver2 = "more";
-		// _solver picks "bonus" or "bonuses" for the count. _solver2 drops "more" when none are
+		string _bonusWord = "bonuses";
+		string _moreWord = "more";
+		// _bonusWord picks "bonus" or "bonuses" for the count. _moreWord drops "more" when none are
 		// left.
 		if (adMultiplierLimit > 0)
 		{
@@ -258,13 +258,13 @@ public class TimeManager : MonoBehaviour
 
 			if (adMultiplierLimit == 1)
             {
-				_solver = "bonus";
+				_bonusWord = "bonus";
             }
 		}
 
 		else
 		{
-			_solver2 = "";
+			_moreWord = "";
 			adMultiplierLimit = 0;
 
 			continueBtn.SetActive(true);
@@ -276,7 +276,7 @@ public class TimeManager : MonoBehaviour
 
 		}
 
-		string _text = "You have " + adMultiplierLimit + " " + _solver2 + " ad " + _solver + " that you can use today";
+		string _text = "You have " + adMultiplierLimit + " " + _moreWord + " ad " + _bonusWord + " that you can use today";
 
 		onPopupAdRemaining.text = _text;
 		onPopupAdRemainingPort.text = _text;
@@ -666,20 +666,20 @@ public class TimeManager : MonoBehaviour
 
 				// For example, 600 seconds away with offlineSeconds 5 gives 120 intervals.
 				// Multiplied by numOfflineErn 3, the reward is 360.
-				double num = seconds / offlineSeconds;
+				double intervals = seconds / offlineSeconds;
 
-				rewardGet = num * numOfflineErn;
+				rewardGet = intervals * numOfflineErn;
 
 
 
 				// The reward and the seconds away are packed together for the "OnCheckReward"
 				// listener.
-				double[] ftm = { rewardGet, seconds };
+				double[] rewardAndSeconds = { rewardGet, seconds };
 
 				// A reward too small to show is skipped, and the rate-review check runs instead.
 				if (rewardGet > 0.9f)
                 {
-					MessageDispatcher.SendMessage(this, "OnCheckReward", ftm, 0.5f);
+					MessageDispatcher.SendMessage(this, "OnCheckReward", rewardAndSeconds, 0.5f);
 
 				}
 				else
