@@ -503,8 +503,7 @@ public class TimeManager : MonoBehaviour
 	{
 		if (adMultiplierStatus)
 		{
-			float t = Time.deltaTime;
-			adTimerHolder -= t;
+			adTimerHolder -= Time.deltaTime;
 
 			System.TimeSpan timeSpan = System.TimeSpan.FromSeconds(adTimerHolder);
 			// The timer stops exactly once: the boost turns off, the label resets, and the
