@@ -38,7 +38,7 @@ public class RewardManager : MonoBehaviour
 
     public bool timeStart;
     bool onload;
-    float temptime;
+    float timeLeft;
     public bool hasReward;
 
     int rewardSelect;
@@ -76,9 +76,9 @@ public class RewardManager : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
         if (ES2.Exists("hasReward"))
         {
-            temptime = ES2.Load<float>("rewardtimeleft");
+            timeLeft = ES2.Load<float>("rewardtimeleft");
             // A saved 0 means the countdown already finished, so the reward is ready.
-            if (temptime == 0.0f)
+            if (timeLeft == 0.0f)
             {
                 timeStart = false;
                 hasReward = true;
@@ -100,14 +100,14 @@ public class RewardManager : MonoBehaviour
             }
             else
             {
-                float totalTime = TimerSingleton.instance.getTimeOfflineSeconds();
+                float offlineTime = TimerSingleton.instance.getTimeOfflineSeconds();
 
                 // If the app was closed longer than the time left, the reward is ready. Otherwise
                 // the offline time is deducted: 300 s left after 120 s offline leaves 180 s.
-                if (temptime < totalTime)
+                if (timeLeft < offlineTime)
                 {
-                    temptime = 0.0f;
-                    ES2.Save(temptime, "rewardtimeleft");
+                    timeLeft = 0.0f;
+                    ES2.Save(timeLeft, "rewardtimeleft");
                     timeStart = false;
                     hasReward = true;
                     if ((GameObject.Find("DailyRewardManager")) == true)
@@ -126,7 +126,7 @@ public class RewardManager : MonoBehaviour
                 }
                 else
                 {
-                    temptime = temptime - totalTime;
+                    timeLeft = timeLeft - offlineTime;
                     timeStart = true;
                     rewardbtn.SetActive(false);
                     rewardbtnPort.SetActive(false);
@@ -152,9 +152,9 @@ public class RewardManager : MonoBehaviour
             shoprewardLandDis.SetActive(true);
             shoprewardPortDis.SetActive(true);
             timeStart = false;
-            temptime = 0.0f;
+            timeLeft = 0.0f;
             ES2.Save(timeStart, "hasReward");
-            ES2.Save(temptime , "rewardtimeleft");
+            ES2.Save(timeLeft , "rewardtimeleft");
         }
     }
 
@@ -164,12 +164,12 @@ public class RewardManager : MonoBehaviour
         {
             // When the countdown passes zero, 0 is saved and the loader reads it back after its
             // wait, so the reward shows as ready, as it does on the next load.
-            temptime -= Time.deltaTime;
-            if (temptime < 0.0f)
+            timeLeft -= Time.deltaTime;
+            if (timeLeft < 0.0f)
             {
                 timeStart = false;
                 ES2.Save(0.0f, "rewardtimeleft");
-                temptime = rewardTime;
+                timeLeft = rewardTime;
                 StartCoroutine(OnloadRewardTime());
             }
         }
@@ -224,7 +224,7 @@ public class RewardManager : MonoBehaviour
 
         shoprewardLandDis.SetActive(true);
         shoprewardPortDis.SetActive(true);
-        temptime = rewardTime;
+        timeLeft = rewardTime;
         timeStart = true;
     }
 
@@ -247,7 +247,7 @@ public class RewardManager : MonoBehaviour
     {
         if (timeStart)
         {
-            ES2.Save(temptime, "rewardtimeleft");
+            ES2.Save(timeLeft, "rewardtimeleft");
         }
     }
     /// <summary>
@@ -261,7 +261,7 @@ public class RewardManager : MonoBehaviour
         {
             if (timeStart)
             {
-                ES2.Save(temptime, "rewardtimeleft");
+                ES2.Save(timeLeft, "rewardtimeleft");
                 onload = false;
             }
         }
